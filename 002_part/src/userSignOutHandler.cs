@@ -1,4 +1,5 @@
 using UnityEngine;
+using JALVIBEX.UnityUtils;
 
 public class userSignOutHandler : MonoBehaviour
 {
@@ -7,20 +8,20 @@ public class userSignOutHandler : MonoBehaviour
     /// </summary>
     void Awake() {
         DontDestroyOnLoad(this.gameObject);
-        MonoBehaviourSingletonPersistent<BFS.ConsoleManagers.User.ConsoleUserManager>.Instance.OnConsoleUserSignedOut += ConsoleUserManager_Instance_OnConsoleUserSignedOut;
+        MonoBehaviourSingletonPersistent<JALVIBEX.ConsoleManagers.User.ConsoleUserManager>.Instance.OnConsoleUserSignedOut += ConsoleUserManager_Instance_OnConsoleUserSignedOut;
     }
 
     void OnDestroy() {
         // The manager can already be gone when this is destroyed, for example on quit, so it is
         // checked before unsubscribing.
-        if (MonoBehaviourSingletonPersistent<BFS.ConsoleManagers.User.ConsoleUserManager>.Instance != null) {
-            MonoBehaviourSingletonPersistent<BFS.ConsoleManagers.User.ConsoleUserManager>.Instance.OnConsoleUserSignedOut -= ConsoleUserManager_Instance_OnConsoleUserSignedOut;
+        if (MonoBehaviourSingletonPersistent<JALVIBEX.ConsoleManagers.User.ConsoleUserManager>.Instance != null) {
+            MonoBehaviourSingletonPersistent<JALVIBEX.ConsoleManagers.User.ConsoleUserManager>.Instance.OnConsoleUserSignedOut -= ConsoleUserManager_Instance_OnConsoleUserSignedOut;
         }
     }
 
-    void ConsoleUserManager_Instance_OnConsoleUserSignedOut(BFS.ConsoleManagers.User.IConsoleUser a_SignedOutUser) {
+    void ConsoleUserManager_Instance_OnConsoleUserSignedOut(JALVIBEX.ConsoleManagers.User.IConsoleUser a_SignedOutUser) {
         // Acts only when no primary user remains after the sign-out.
-        if (MonoBehaviourSingletonPersistent<BFS.ConsoleManagers.User.ConsoleUserManager>.Instance.PrimaryUser == null) {
+        if (MonoBehaviourSingletonPersistent<JALVIBEX.ConsoleManagers.User.ConsoleUserManager>.Instance.PrimaryUser == null) {
             mainMenuUserUI findUI = FindObjectOfType<mainMenuUserUI>();
             // If the menu UI is showing, it handles the sign-out directly. Otherwise the flag is
             // set so the menu shows the notice after destroyAndReload.

@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether a basicGroundEnemy uses its NavMeshAgent: never, only to chase, or as a tracker.
+/// </summary>
+public enum NavMeshUsageType {
+	basicGroundEnemy,
+	basicGroundEnemyCanUseNavmeshForAggro,
+	tracker
+}

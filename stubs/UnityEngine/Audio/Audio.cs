@@ -1,0 +1,21 @@
+// Engine stand-in: audio clips and sources keep their values and play no sound.
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		public float length { get; set; }
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public float pitch { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool isPlaying { get; private set; }
+
+		public void Play() { isPlaying = true; }
+		public void Stop() { isPlaying = false; }
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
+	}
+}

@@ -51,8 +51,8 @@ public class aggroTrigger : MonoBehaviour
                 basicGroundEnemy bgnScript = other.GetComponent<basicGroundEnemy>();
 				bool whaleIgnore = false;
 				if(bgnScript){
-					// Creatures of the Fast behavior type never become aggro targets.
-					if((int)bgnScript.behaviorType == (int)basicGroundEnemy.enemyBehaviors.Fast){
+					// Tame creatures never become aggro targets.
+					if(bgnScript.behaviorType == aggressionType.tame){
 						whaleIgnore = true;
 					}
 				}

@@ -9,7 +9,7 @@ public class musicManager : MonoBehaviour {
 
 	public static musicManager manager;
 
-	public AudioClip[] songs;
+	public AudioClip[] songs = new AudioClip[0];
 	public AudioClip bossSong;
 
 	const float UNDERWATER_VOLUME = 0.5f;
@@ -46,8 +46,11 @@ public class musicManager : MonoBehaviour {
 		source.Play ();
 	}
 
+	/// <summary>
+	/// Without songs the music just stops.
+	/// </summary>
 	public void setRandomSong () {
-		setToSpecificSong (songs[Random.Range (0, songs.Length)]);
+		setToSpecificSong (songs.Length > 0 ? songs[Random.Range (0, songs.Length)] : null);
 	}
 
 	/// <summary>

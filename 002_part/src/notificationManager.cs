@@ -68,7 +68,7 @@ public class notificationManager : MonoBehaviourSingleton<notificationManager> {
 		}
 	}
 
-	public void showNotification ( string txt, float timeOnScreen, AudioClip sound, bool dir ) {
+	public void showNotification ( string txt, float timeOnScreen, AudioClip sound = null, bool dir = false ) {
 		
 		// Direction is taken only when a notification starts; a queued one keeps its own direction
 		// until it is shown.

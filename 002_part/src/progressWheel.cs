@@ -1,17 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Hold-to-confirm wheel: fills over the time given, then tells the object that started it
-/// through progressWheelFinished(true); a stop before that sends progressWheelFinished(false).
+/// Hold-to-confirm wheel: grows from nothing to full size over the time given, then tells the
+/// object that started it through progressWheelFinished(true); a stop before that sends
+/// progressWheelFinished(false). It has no size while idle.
 /// </summary>
 public class progressWheel : MonoBehaviour {
 
 	public static progressWheel wheel;
-
-	/// <summary>
-	/// The wheel's graphic, shown while filling and scaled from 0 to 1 with the progress.
-	/// </summary>
-	public RectTransform fill;
 
 	GameObject target;
 	float fillTime;
@@ -20,6 +16,7 @@ public class progressWheel : MonoBehaviour {
 
 	void Awake () {
 		wheel = this;
+		transform.localScale = Vector3.zero;
 	}
 
 	public void startProgressWheel (float a_Time, GameObject a_Target) {
@@ -27,14 +24,12 @@ public class progressWheel : MonoBehaviour {
 		fillTime = a_Time;
 		progress = 0f;
 		filling = true;
-		fill.localScale = Vector3.zero;
-		fill.gameObject.SetActive (true);
 	}
 
 	void Update () {
 		if (filling) {
 			progress += Time.deltaTime / fillTime;
-			fill.localScale = Vector3.one * Mathf.Clamp01 (progress);
+			transform.localScale = Vector3.one * Mathf.Clamp01 (progress);
 			if (progress >= 1f) {
 				stopProgressWheel (true);
 			}
@@ -49,7 +44,7 @@ public class progressWheel : MonoBehaviour {
 			return;
 		}
 		filling = false;
-		fill.gameObject.SetActive (false);
+		transform.localScale = Vector3.zero;
 		target.SendMessage ("progressWheelFinished", a_Finished, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -31,6 +31,7 @@ public class propSaveSystem : MonoBehaviour {
 	public void setupProp (GameObject prop) {
 		List<propId.propStats> props = getPlanet(saveManager.GetInt("currentPlanetSeed"), true);
 
+		// Whole units, so a prop that settles a little between visits keeps its id.
 		Vector3 pos = prop.transform.position;
 		int id = makeId(prop.name.Replace("(Clone)", string.Empty).Trim() + "|" + Mathf.RoundToInt(pos.x) + "|" + Mathf.RoundToInt(pos.y) + "|" + Mathf.RoundToInt(pos.z));
 		GameObject user;

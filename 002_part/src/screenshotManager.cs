@@ -12,7 +12,7 @@ public class screenshotManager : MonoBehaviour {
 	/// <summary>
 	/// The interface hidden while in screenshot mode.
 	/// </summary>
-	public GameObject[] hideObjects;
+	public GameObject[] hideObjects = new GameObject[0];
 
 	bool active;
 

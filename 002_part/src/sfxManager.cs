@@ -11,7 +11,7 @@ public class sfxManager : MonoBehaviour {
 	/// <summary>
 	/// The clips PlayOneShotName and PlaySingleSoundName find by name.
 	/// </summary>
-	public AudioClip[] sounds;
+	public AudioClip[] sounds = new AudioClip[0];
 
 	AudioSource source;
 

@@ -218,7 +218,7 @@ public class starmapManager:MonoBehaviourSingleton<starmapManager> {
 
 		StartCoroutine(animateWindow());
 
-		podManager.manager.usingCheckpoint = false;
+		podManager.pod.usingCheckpoint = false;
 	}
 
 	public void upArrowState(bool state){

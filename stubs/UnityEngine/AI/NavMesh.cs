@@ -1,39 +1,39 @@
 // Engine stand-in: NavMesh queries; every position counts as on the mesh and every path is a straight line.
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
+	public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
 
-    public struct NavMeshHit
-    {
-        public Vector3 position { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
-        public int mask { get; set; }
-        public bool hit { get; set; }
-    }
+	public struct NavMeshHit
+	{
+		public Vector3 position { get; set; }
+		public Vector3 normal { get; set; }
+		public float distance { get; set; }
+		public int mask { get; set; }
+		public bool hit { get; set; }
+	}
 
-    public sealed class NavMeshPath
-    {
-        public Vector3[] corners { get; internal set; } = new Vector3[0];
-        public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-    }
+	public sealed class NavMeshPath
+	{
+		public Vector3[] corners { get; internal set; } = new Vector3[0];
+		public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
+	}
 
-    public static class NavMesh
-    {
-        public const int AllAreas = -1;
+	public static class NavMesh
+	{
+		public const int AllAreas = -1;
 
-        // The sampled point is the position itself.
-        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
-        {
-            hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = areaMask, hit = true };
-            return true;
-        }
+		// The sampled point is the position itself.
+		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
+		{
+			hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = areaMask, hit = true };
+			return true;
+		}
 
-        public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
-        {
-            path.corners = new[] { sourcePosition, targetPosition };
-            path.status = NavMeshPathStatus.PathComplete;
-            return true;
-        }
-    }
+		public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
+		{
+			path.corners = new[] { sourcePosition, targetPosition };
+			path.status = NavMeshPathStatus.PathComplete;
+			return true;
+		}
+	}
 }

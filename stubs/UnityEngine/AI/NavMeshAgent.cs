@@ -1,61 +1,63 @@
 // Engine stand-in: NavMeshAgent; it keeps its settings and path but moves nothing.
+using System;
+
 namespace UnityEngine.AI
 {
-    public class NavMeshAgent : Behaviour
-    {
-        Vector3 m_Destination;
-        bool m_HasPath;
+	public class NavMeshAgent : Behaviour
+	{
+		[NonSerialized] Vector3 m_Destination;
+		[NonSerialized] bool m_HasPath;
 
-        public float speed { get; set; } = 3.5f;
-        public float stoppingDistance { get; set; }
-        public bool updateRotation { get; set; } = true;
-        public bool isStopped { get; set; }
-        public Vector3 velocity { get; set; }
-        public NavMeshPath path { get; private set; } = new NavMeshPath();
-        public bool hasPath => m_HasPath;
-        public bool pathPending => false;
-        public bool isOnNavMesh => enabled && gameObject.activeInHierarchy;
-        public float remainingDistance => m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f;
+		public float speed { get; set; } = 3.5f;
+		public float stoppingDistance { get; set; }
+		public bool updateRotation { get; set; } = true;
+		public bool isStopped { get; set; }
+		[field: NonSerialized] public Vector3 velocity { get; set; }
+		[field: NonSerialized] public NavMeshPath path { get; private set; } = new NavMeshPath();
+		public bool hasPath => m_HasPath;
+		public bool pathPending => false;
+		public bool isOnNavMesh => enabled && gameObject.activeInHierarchy;
+		public float remainingDistance => m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f;
 
-        public Vector3 destination
-        {
-            get => m_HasPath ? m_Destination : transform.position;
-            set => SetDestination(value);
-        }
+		public Vector3 destination
+		{
+			get => m_HasPath ? m_Destination : transform.position;
+			set => SetDestination(value);
+		}
 
-        // Full speed straight at the destination until within stoppingDistance.
-        public Vector3 desiredVelocity
-        {
-            get
-            {
-                if (!m_HasPath || isStopped || !isOnNavMesh) return Vector3.zero;
-                Vector3 toTarget = m_Destination - transform.position;
-                return toTarget.magnitude <= stoppingDistance ? Vector3.zero : toTarget.normalized * speed;
-            }
-        }
+		// Full speed straight at the destination until within stoppingDistance.
+		public Vector3 desiredVelocity
+		{
+			get
+			{
+				if (!m_HasPath || isStopped || !isOnNavMesh) return Vector3.zero;
+				Vector3 toTarget = m_Destination - transform.position;
+				return toTarget.magnitude <= stoppingDistance ? Vector3.zero : toTarget.normalized * speed;
+			}
+		}
 
-        public bool SetDestination(Vector3 target)
-        {
-            if (!isOnNavMesh) return false;
-            m_Destination = target;
-            m_HasPath = NavMesh.CalculatePath(transform.position, target, NavMesh.AllAreas, path);
-            return true;
-        }
+		public bool SetDestination(Vector3 target)
+		{
+			if (!isOnNavMesh) return false;
+			m_Destination = target;
+			m_HasPath = NavMesh.CalculatePath(transform.position, target, NavMesh.AllAreas, path);
+			return true;
+		}
 
-        public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) =>
-            NavMesh.CalculatePath(transform.position, targetPosition, NavMesh.AllAreas, path);
+		public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) =>
+			NavMesh.CalculatePath(transform.position, targetPosition, NavMesh.AllAreas, path);
 
-        public void ResetPath()
-        {
-            m_HasPath = false;
-            path = new NavMeshPath();
-        }
+		public void ResetPath()
+		{
+			m_HasPath = false;
+			path = new NavMeshPath();
+		}
 
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
-            ResetPath();
-            return true;
-        }
-    }
+		public bool Warp(Vector3 newPosition)
+		{
+			transform.position = newPosition;
+			ResetPath();
+			return true;
+		}
+	}
 }

@@ -29,6 +29,8 @@ namespace UnityEngine
 		public Transform transform { get; internal set; }
 		public GameObject gameObject { get { return this; } }
 		public Scene scene { get { return transform.root.gameObject.dontDestroy ? new Scene("DontDestroyOnLoad", -1) : m_Scene; } }
+		[Obsolete("GameObject.active is obsolete. Use GameObject.SetActive(), GameObject.activeSelf or GameObject.activeInHierarchy.")]
+		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public bool activeSelf { get { return m_Active; } }
 		public bool activeInHierarchy { get { return m_Active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public bool CompareTag(string t) { return tag == t; }

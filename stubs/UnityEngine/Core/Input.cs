@@ -30,6 +30,14 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return downFrame.TryGetValue(key, out int f) && f == Time.frameCount; }
 		public static bool GetKeyUp(KeyCode key) { return upFrame.TryGetValue(key, out int f) && f == Time.frameCount; }
+		public static bool GetKey(string name) { return GetKey(KeyByName(name)); }
+		public static bool GetKeyDown(string name) { return GetKeyDown(KeyByName(name)); }
+		public static bool GetKeyUp(string name) { return GetKeyUp(KeyByName(name)); }
+		static KeyCode KeyByName(string name)
+		{
+			if (System.Enum.TryParse(name.Replace(" ", ""), true, out KeyCode key)) return key;
+			throw new System.ArgumentException("Input Key named: " + name + " is unknown");
+		}
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }

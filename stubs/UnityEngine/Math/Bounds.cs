@@ -1,16 +1,16 @@
 // Engine stand-in: Bounds, an axis-aligned box (what Collider.bounds returns).
 namespace UnityEngine
 {
-    public struct Bounds
-    {
-        Vector3 m_Center, m_Extents;
+	public struct Bounds
+	{
+		Vector3 m_Center, m_Extents;
 
-        public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
-        public Vector3 center { get => m_Center; set => m_Center = value; }
-        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
-        public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
-        public Vector3 min => m_Center - m_Extents;
-        public Vector3 max => m_Center + m_Extents;
-    }
+		public Vector3 center { get => m_Center; set => m_Center = value; }
+		public Vector3 extents { get => m_Extents; set => m_Extents = value; }
+		public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
+		public Vector3 min => m_Center - m_Extents;
+		public Vector3 max => m_Center + m_Extents;
+	}
 }

@@ -1,21 +1,21 @@
 // Engine stand-in: Rect, a 2D rectangle given by position and size.
 namespace UnityEngine
 {
-    public struct Rect
-    {
-        public float x, y, width, height;
+	public struct Rect
+	{
+		public float x, y, width, height;
 
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 
-        public float xMin => x;
-        public float yMin => y;
-        public float xMax => x + width;
-        public float yMax => y + height;
+		public float xMin => x;
+		public float yMin => y;
+		public float xMax => x + width;
+		public float yMax => y + height;
 
-        public Vector2 center
-        {
-            get => new Vector2(x + width * 0.5f, y + height * 0.5f);
-            set { x = value.x - width * 0.5f; y = value.y - height * 0.5f; }
-        }
-    }
+		public Vector2 center
+		{
+			get => new Vector2(x + width * 0.5f, y + height * 0.5f);
+			set { x = value.x - width * 0.5f; y = value.y - height * 0.5f; }
+		}
+	}
 }

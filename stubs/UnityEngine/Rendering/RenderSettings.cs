@@ -23,5 +23,6 @@ namespace UnityEngine
 
 	public class Light : Behaviour
 	{
+		public float intensity { get; set; } = 1f;
 	}
 }

@@ -30,7 +30,7 @@ namespace UnityEngine
 		/// Forgets every object and resets the clock, input and scene: a fresh engine.
 		public static void Reset()
 		{
-			foreach (GameObject go in objects) go.destroyed = true;
+			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); toDestroy.Clear(); log.Clear();
 			holds = 0; fixedClock = 0; inFrame = false; sceneBuilder = null;
 			Time.Reset(); Input.Reset();

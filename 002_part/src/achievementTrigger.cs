@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Marks itself used the first time the selected event fires. Later events of that type do nothing.
+/// Reports its achievement and marks itself used the first time the selected event fires. Later
+/// events of that type do nothing.
 /// </summary>
 public class achievementTrigger : MonoBehaviour {
 
@@ -46,6 +47,7 @@ public class achievementTrigger : MonoBehaviour {
 	private void doActivate(){
 		if (!used){
 			used = true;
+			achievements.UpdateAchievementStatus(id, 1);
 		}
 	}
 }

@@ -394,7 +394,8 @@ public class chamberUpgrade : MonoBehaviour {
 
 	/// <summary>
 	/// Walks visor, then armour, then boots, and stops at the first upgrade whose save value is
-	/// below 1; entries that are null or have no save key are skipped.
+	/// below 1; entries that are null or have no save key are skipped. When none is below 1, the
+	/// full suit achievement is reported.
 	/// </summary>
 	void checkAchievement(){
 		bool check = true;
@@ -435,6 +436,10 @@ public class chamberUpgrade : MonoBehaviour {
 					}
 				}
 			}
+		}
+
+		if (check) {
+			achievements.UpdateAchievementStatus (achievements.AchievementID.FULL_SUIT, 1);
 		}
 	}
 }

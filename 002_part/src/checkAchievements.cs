@@ -56,5 +56,9 @@ public class checkAchievements : MonoBehaviour
 		{
 			Debug.LogError("There is no achievement with the name " + achievementName + ".");
 		}
+		else
+		{
+			achievements.UpdateAchievementStatus(targetAchievement.id, newValue);
+		}
 	}
 }

@@ -55,7 +55,6 @@ namespace UnityEngine
 		{
 			var c = (Component)Activator.CreateInstance(type);
 			c.gameObject = this;
-			c.name = name;
 			if (c is Transform t)
 			{
 				if (transform != null)

@@ -14,7 +14,11 @@ namespace UnityEngine
 		[NonSerialized] static int s_NextId;
 		[NonSerialized] readonly int m_Id = ++s_NextId;
 
-		public string name { get { return m_Name; } set { m_Name = value ?? ""; } }
+		public string name
+		{
+			get { return this is Component c && c.gameObject != null ? c.gameObject.name : m_Name; }
+			set { if (this is Component c && c.gameObject != null) c.gameObject.name = value; else m_Name = value ?? ""; }
+		}
 		public int GetInstanceID() { return m_Id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 

@@ -97,6 +97,7 @@ public class propId : MonoBehaviour
 		stats.scanned = st.scanned;
 		stats.destroyed = st.destroyed;
 		stats.activated = st.activated;
+		stats.opened = st.opened;
 
 		checkStatus();
 	}

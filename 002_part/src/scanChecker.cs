@@ -25,7 +25,7 @@ public class scanChecker : MonoBehaviour {
 	/// </summary>
 	void OnEnable()
 	{
-		updateUpgrades();
+		updateUpgrade();
 	}
 
 	void Start () {
@@ -49,7 +49,7 @@ public class scanChecker : MonoBehaviour {
 
 		hits = new Collider[numColliders];
 
-		timeSinceLastRaycast = -5.0f; // start out so that its already long enough to raycast next frame
+		timeSinceLastRaycast = 5.0f; // start out so that its already long enough to raycast next frame
 		bIsCurrentlyScanning = false;
 	}
 
@@ -238,7 +238,7 @@ public class scanChecker : MonoBehaviour {
 
 	}
 
-	public void updateUpgrades()
+	public void updateUpgrade()
 	{
 		// Range is 8 plus (1 + level * 4): level 0 gives 9, level 2 gives 17. The field is static,
 		// so every instance shares the last value written.

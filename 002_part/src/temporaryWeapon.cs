@@ -216,7 +216,7 @@ public class temporaryWeapon : MonoBehaviour
 			}
 			else
 			{
-				Rigidbody rig = GetComponent<Rigidbody>();
+				Rigidbody rig = clone.GetComponent<Rigidbody>();
 				if(rig)
 				{				
 					// fireAt is a world position, so normalizing it gives the direction from the
@@ -235,7 +235,7 @@ public class temporaryWeapon : MonoBehaviour
 			}
 			else
 			{
-				Rigidbody rig = GetComponent<Rigidbody>();
+				Rigidbody rig = clone.GetComponent<Rigidbody>();
 				if(rig)
 				{				
 					rig.velocity = (fireAt).normalized * projectileVelocity;									

@@ -27,6 +27,7 @@ public int creationLimit = 3;
 
     void Start () {
 		creator = this;
+		createTreeScans();
 	}
 
 	/// <summary>

@@ -26,6 +26,10 @@ public class scenePropsManager : MonoBehaviour {
 
 	void Awake () {
 		props = this;
+		// Nodes of the scene that woke before this manager register here.
+		foreach (questStructureNode node in FindObjectsOfType<questStructureNode>()) {
+			addStructureNode(node);
+		}
 	}
 
 	/// <summary>

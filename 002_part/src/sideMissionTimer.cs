@@ -48,8 +48,7 @@ public class sideMissionTimer : MonoBehaviour {
 
 				if(currentTime<=0)
 				{
-				// A timer of the success type sends progress every fixed step while it stays at
-				// zero, since usingTimer is never cleared here.
+				// Either end stops the timer, so a success sends its progress once.
 				if(endType == missionTimerTrigger.endTypes.fail)
 				{
 					stopTimer(false);
@@ -109,6 +108,7 @@ public class sideMissionTimer : MonoBehaviour {
 
 	public void stopTimerSuccess()
 	{
+		usingTimer = false;
 		sideMissionManager.manager.updateMissionProgress(curProgressId);
 	}
 

@@ -24,7 +24,7 @@ public class storyUnlockPickup : MonoBehaviour
 	
 	void OnTriggerEnter (Collider other)
 	{
-		if(other.transform == playerControls.player && !used)
+		if(other.gameObject == playerControls.player && !used)
 		{
 			if(activateObject)
 			{

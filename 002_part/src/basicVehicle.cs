@@ -529,7 +529,7 @@ public class basicVehicle : MonoBehaviour {
 
         // Hover height: when within heightCheck of the ground the vehicle eases to ground plus
         // vehicleHeight; when higher it falls with gravity growing by 15 per second.
-        if (Physics.Raycast(transform.position, - transform.up, out RaycastHit terrainHit, layerMask))
+        if (Physics.Raycast(transform.position, - transform.up, out RaycastHit terrainHit, Mathf.Infinity, layerMask))
         {
 
 
@@ -998,7 +998,7 @@ public class basicVehicle : MonoBehaviour {
 
 
 
-        if (Physics.Raycast(transform.position, -Vector3.up, out RaycastHit slopeHit, layerMask))
+        if (Physics.Raycast(transform.position, -Vector3.up, out RaycastHit slopeHit, Mathf.Infinity, layerMask))
         {
             normal = Quaternion.FromToRotation(gimbal.transform.up, slopeHit.normal);
         }

@@ -36,7 +36,7 @@ public class followTarget : MonoBehaviour
 			base.transform.position = new Vector3(x, y, z);
 			if (useRotation)
 			{
-				base.transform.rotation = base.transform.rotation;
+				base.transform.rotation = target.transform.rotation;
 			}
 		}
 		else if (playerControls.player != null)

@@ -511,7 +511,7 @@ public class interactiveNPC : MonoBehaviour
             // An obstacle within 2 units ahead resets the target and gives the walk 5 s.
             if (hit.distance < 2)
             {
-                targetPos = yChild.transform.forward * 4;
+                targetPos = flatVector3(transform.position + yChild.transform.forward * 4);
                 counter = 5f;
             }
         }

@@ -42,11 +42,13 @@ namespace UnityEngine
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 		}
 
-		// Angle in degrees between two directions, 0..180.
+		// Angle in degrees between two directions, 0..180. As in the engine version the scripts were written for
+		// (acos of the dot of the normalized vectors), a zero vector is at 90 degrees to everything: basicVehicle reads
+		// "no thrust" (a zero velocity) as 90 degrees.
 		public static float Angle(Vector3 from, Vector3 to)
 		{
 			float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			if (denominator < 1e-15f) return 0f;
+			if (denominator < 1e-15f) return 90f;
 			float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
 			return (float)Math.Acos(dot) * Mathf.Rad2Deg;
 		}

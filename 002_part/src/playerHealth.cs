@@ -132,7 +132,7 @@ public class playerHealth : MonoBehaviour
                         amount *= 0.75f;
                     }
                     //we can actually get hurt! Let's do a camera shake
-                    BroadcastMessage("doCameraShake", 0.25, SendMessageOptions.DontRequireReceiver);
+                    BroadcastMessage("doCameraShake", 0.25f, SendMessageOptions.DontRequireReceiver);
                     //give us a bit of time before we can get hurt again and become invincible
                     canHurt = false;
                     health -= amount;

@@ -914,6 +914,7 @@ public static GameObject activePuggles;
 		weapons[curWeapon].gun.SetActive( false );
 		weapons[to].gun.SetActive( true );
 		
+		updateWeaponStats( to );
 		updateWeaponQuantity( weapons[to].quantityPref );
 		weapons[to].gun.SendMessage( "updateQuantity", SendMessageOptions.DontRequireReceiver );
 		
@@ -950,6 +951,7 @@ public static GameObject activePuggles;
 		for( int i = 0; i < weapons.Length; i++ ){
 			if( weapons[i].playerPref == pref ){
 				saveManager.SetInt( pref, 1 );
+				updateWeaponStats( i );
 				saveManager.SetInt( weapons[i].quantityPref, weapons[i].curCapacity );
 				updateWeaponQuantity( weapons[i].quantityPref );
 				switchToWeapon( i );

@@ -18,7 +18,7 @@ public class podDamage : MonoBehaviour {
 		{
 			// Sends 100 damage to the enemy and its children; receivers without gotHit are
 			// ignored.
-			other.BroadcastMessage("gotHit", 100, SendMessageOptions.DontRequireReceiver);
+			other.BroadcastMessage("gotHit", 100f, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

@@ -136,7 +136,7 @@ public class targetingTrigger : MonoBehaviour {
             return;
         }
 
-        Ray ray = cam.ScreenPointToRay(Input.mousePosition);
+        Ray ray = cam.ScreenPointToRay(pos);
         RaycastHit hit;
         // On a miss, the search aims 60 units ahead along the parent's forward.
         if (Physics.Raycast(ray, out hit))

@@ -357,7 +357,7 @@ public class encounterManager : MonoBehaviourSingleton<encounterManager>
         if (chosenEncounter.positiveReward == reward.refillAllAmmo)
         {
             // Writes 1000 straight to the save keys as the refilled ammo count.
-            saveManager.SetInt("laserWeapon", 1000);
+            saveManager.SetInt("laserQuantity", 1000);
             saveManager.SetInt("bombQuantity", 1000);
             saveManager.SetInt("chargeQuantity", 1000);
             saveManager.SetInt("missileQuantity", 1000);

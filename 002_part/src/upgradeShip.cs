@@ -402,20 +402,21 @@ public class upgradeShip : MonoBehaviour {
 		reselectUpgrade = true;
 		
 		// The rebuild may pack a different upgrade into this slot, or none, once the bought one
-		// reaches its limit; the checks below read the slot after that.
+		// reaches its limit, so the bought upgrade is kept for the checks below.
+		upgrade bought = upgradeSlots[curUpgrade].curUpgrade;
 		fullRefresh ();
 		selectedUpgrade(curUpgrade);
 		// Stats are updated before refilling so the new maximums are used.
 		shipManager.manager.updateUpgradeStats ();
 
-		if(upgradeSlots [curUpgrade].curUpgrade != null){
-			if(upgradeSlots [curUpgrade].curUpgrade.upgradeName == "Hull Health"){
+		if(bought != null){
+			if(bought.upgradeName == "Hull Health"){
 				shipManager.hullHealth = shipManager.hullMax;
 			}
-			if(upgradeSlots [curUpgrade].curUpgrade.upgradeName == "Shield Health"){
+			if(bought.upgradeName == "Shield Health"){
 				shipManager.shieldHealth = shipManager.shieldMax;
 			}
-			if(upgradeSlots [curUpgrade].curUpgrade.upgradeName == "Fuel Capacity"){
+			if(bought.upgradeName == "Fuel Capacity"){
 				shipManager.fuel = shipManager.fuelMax;
 			}
 		}

@@ -3,6 +3,7 @@
 //   (empty line) or "any"  press any key          "play"     the Play button (StartGame)
 //   a button name (Action, Jump, Shoot, ...)      "signout"  the console signs the user out
 //   "wait N"  run N seconds                       "quit"     end
+//   "set KEY N"  saves an int through saveManager   "get KEY"  prints it
 using System;
 using JALVIBEX.ConsoleManagers.User;
 using Rewired;
@@ -31,6 +32,8 @@ public static class Program
 			else if (line == "play") { if (scene.play.isActiveAndEnabled) scene.play.onClick.Invoke(); }
 			else if (line == "signout") ConsoleUserManager.Instance.HostSignOut();
 			else if (words[0] == "wait" && words.Length > 1) { Run(float.Parse(words[1])); continue; }
+			else if (words[0] == "set" && words.Length > 2) { saveManager.SetInt(words[1], int.Parse(words[2])); saveManager.Save(); }
+			else if (words[0] == "get" && words.Length > 1) Console.WriteLine(words[1] + " = " + saveManager.GetInt(words[1]));
 			else Press(line);
 			Run(0.5f);
 		}

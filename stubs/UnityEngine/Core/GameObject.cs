@@ -54,6 +54,7 @@ namespace UnityEngine
 		Component AddComponentInternal(Type type)
 		{
 			var c = (Component)Activator.CreateInstance(type);
+			Cloner.InitSerialized(c);
 			c.gameObject = this;
 			if (c is Transform t)
 			{

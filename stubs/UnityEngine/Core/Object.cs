@@ -134,6 +134,27 @@ namespace UnityEngine
 
 		static bool IsEngineType(Type t) { return t.Assembly == typeof(Object).Assembly; }
 
+		/// A new script's serialized fields are never null, as the engine's serializer leaves them:
+		/// strings empty, arrays and lists empty, serializable classes created.
+		public static void InitSerialized(object target, int depth = 0)
+		{
+			for (Type t = target.GetType(); t != null && !IsEngineType(t) && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.GetValue(target) != null) continue;
+					Type ft = f.FieldType;
+					if (ft == typeof(string)) f.SetValue(target, "");
+					else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+					else if (depth < 7 && ft.IsClass && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						object value = Activator.CreateInstance(ft);
+						InitSerialized(value, depth + 1);
+						f.SetValue(target, value);
+					}
+				}
+		}
+
 		static void CopyAll(object src, object dst, Type type, Dictionary<object, object> map, params Type[] stopAt)
 		{
 			for (Type t = type; t != null && t != typeof(object) && t != typeof(Object) && !stopAt.Contains(t); t = t.BaseType)

@@ -421,6 +421,7 @@ public class SpaceTests : GameTest
 
 		UnityEngine.Random.InitState(4); // the dice of the reward: 14 x 5 chunks
 		fighter.SendMessage("gotHit", 5f);
+		Frames(1);
 		Assert.False(fighter);
 		Assert.Equal(70, chunksManager.chunks);
 		Seconds(6f);
@@ -638,6 +639,7 @@ public class SpaceTests : GameTest
 		Seconds(1.5f);
 		Assert.True(shipManager.shieldHealth < 10f);
 		turret.SendMessage("gotHit", 3f);
+		Frames(1);
 		Assert.False(turret);
 
 		room.SendMessage("gotHit", 20f);

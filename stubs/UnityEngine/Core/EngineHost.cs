@@ -167,7 +167,6 @@ namespace UnityEngine
 
 		internal static void ScheduleDestroy(Object obj, float t)
 		{
-			if (t <= 0 && !inFrame) { DestroyNow(obj); return; }
 			toDestroy.Add((obj, Time.time + t));
 		}
 

@@ -10,18 +10,13 @@ namespace JALVIBEX.ConsoleManagers.Achievements
     public class AchievementData
     {
         public int ID { get; }
-        public string Name { get; }
-        public string UnlockedDescription { get; }
-        public string LockedDescription { get; }
         /// <summary>Progress needed to unlock (1 for a one-off).</summary>
         public int ProgressTarget { get; }
-        /// <summary>The platform's own id for it (empty when the number is used).</summary>
-        public string PlatformID { get; }
 
+        /// <summary>The name, descriptions and platform id are not kept: nothing reads them.</summary>
         public AchievementData(int a_ID, string a_Name, string a_UnlockedDescription, string a_LockedDescription, int a_ProgressTarget, string a_PlatformID)
         {
-            ID = a_ID; Name = a_Name; UnlockedDescription = a_UnlockedDescription; LockedDescription = a_LockedDescription;
-            ProgressTarget = a_ProgressTarget; PlatformID = a_PlatformID;
+            ID = a_ID; ProgressTarget = a_ProgressTarget;
         }
     }
 

@@ -1,8 +1,5 @@
-// Stands in for the GameAnalytics plug-in's logger interface (implemented by GAEmptyLogger).
+// Stands in for the GameAnalytics plug-in's logger interface (implemented by GAEmptyLogger). Nothing
+// calls a logger through it, so it declares none of the logging methods.
 public interface IGALogger
 {
-    void log(string data);
-    void logStartRequest(string url);
-    void logSuccessfulRequest(string url);
-    void logFailedRequest(string url, string error);
 }

@@ -40,6 +40,13 @@ namespace Rewired
 
         public bool Down => pressed && ChangedThisFrame();
         public bool Up => !pressed && ChangedThisFrame();
+
+        /// <summary>The named button's state in a_Buttons, made released on first use.</summary>
+        public static ButtonState Of(Dictionary<string, ButtonState> a_Buttons, string a_Name)
+        {
+            if (!a_Buttons.TryGetValue(a_Name, out ButtonState b)) a_Buttons[a_Name] = b = new ButtonState();
+            return b;
+        }
     }
 
     public class Controller
@@ -48,9 +55,10 @@ namespace Rewired
 
         public ControllerType type { get; }
         public int id { get; }
-        public string name { get; }
 
-        public Controller(ControllerType a_Type, int a_Id, string a_Name) { type = a_Type; id = a_Id; name = a_Name; }
+        public Controller(ControllerType a_Type, int a_Id) { type = a_Type; id = a_Id; }
+
+        internal static Controller Find(List<Controller> a_List, ControllerType a_Type, int a_Id) => a_List.Find(c => c.type == a_Type && c.id == a_Id);
 
         /// <summary>True when one of this controller's buttons went down this frame.</summary>
         public bool GetAnyButtonDown()
@@ -60,13 +68,7 @@ namespace Rewired
         }
 
         /// <summary>Host: presses or releases one of this controller's buttons (any name).</summary>
-        public void SetButton(string a_Button, bool a_Pressed)
-        {
-            if (!m_Buttons.TryGetValue(a_Button, out ButtonState b)) m_Buttons[a_Button] = b = new ButtonState();
-            b.Set(a_Pressed);
-        }
-
-        internal void ReleaseAll() { foreach (ButtonState b in m_Buttons.Values) b.Set(false); }
+        public void SetButton(string a_Button, bool a_Pressed) => ButtonState.Of(m_Buttons, a_Button).Set(a_Pressed);
     }
 
     public class Joystick : Controller
@@ -74,16 +76,15 @@ namespace Rewired
         /// <summary>The engine's number for the device (what the console sign-in is given).</summary>
         public int unityId { get; }
 
-        public Joystick(int a_Id, int a_UnityId, string a_Name) : base(ControllerType.Joystick, a_Id, a_Name) { unityId = a_UnityId; }
+        public Joystick(int a_Id, int a_UnityId) : base(ControllerType.Joystick, a_Id) { unityId = a_UnityId; }
     }
 
     public class ControllerStatusChangedEventArgs : EventArgs
     {
         public ControllerType controllerType { get; }
         public int controllerId { get; }
-        public string controllerName { get; }
 
-        public ControllerStatusChangedEventArgs(string a_Name, int a_Id, ControllerType a_Type) { controllerName = a_Name; controllerId = a_Id; controllerType = a_Type; }
+        public ControllerStatusChangedEventArgs(int a_Id, ControllerType a_Type) { controllerId = a_Id; controllerType = a_Type; }
     }
 
     public class Player
@@ -91,17 +92,11 @@ namespace Rewired
         readonly Dictionary<string, ButtonState> m_Buttons = new Dictionary<string, ButtonState>();
         readonly Dictionary<string, float> m_Axes = new Dictionary<string, float>();
 
-        public int id { get; }
-        public string name { get; }
         public ControllerHelper controllers { get; }
 
-        public Player(int a_Id, string a_Name) { id = a_Id; name = a_Name; controllers = new ControllerHelper(this); }
+        public Player() { controllers = new ControllerHelper(this); }
 
-        ButtonState Button(string a_Action)
-        {
-            if (!m_Buttons.TryGetValue(a_Action, out ButtonState b)) m_Buttons[a_Action] = b = new ButtonState();
-            return b;
-        }
+        ButtonState Button(string a_Action) => ButtonState.Of(m_Buttons, a_Action);
 
         public bool GetButtonDown(string a_Action) => Button(a_Action).Down;
         public bool GetButton(string a_Action) => Button(a_Action).pressed;
@@ -114,9 +109,6 @@ namespace Rewired
         /// <summary>Host: sets this player's axis value until changed (0 = centred).</summary>
         public void SetAxis(string a_Action, float a_Value) => m_Axes[a_Action] = a_Value;
 
-        /// <summary>Host: releases every button and centres every axis.</summary>
-        public void ClearInput() { foreach (ButtonState b in m_Buttons.Values) b.Set(false); m_Axes.Clear(); }
-
         /// <summary>The controllers assigned to one player.</summary>
         public sealed class ControllerHelper
         {
@@ -125,7 +117,6 @@ namespace Rewired
 
             internal ControllerHelper(Player a_Owner) { m_Owner = a_Owner; }
 
-            public IList<Controller> Controllers => m_List.AsReadOnly();
             public IList<Joystick> Joysticks => m_List.FindAll(c => c is Joystick).ConvertAll(c => (Joystick)c).AsReadOnly();
 
             public void ClearControllersOfType(ControllerType a_Type) => m_List.RemoveAll(c => c.type == a_Type);
@@ -140,12 +131,10 @@ namespace Rewired
             }
 
             public void AddController(ControllerType a_Type, int a_ControllerId, bool a_RemoveFromOtherPlayers)
-                => AddController(ReInput.controllers.Find(a_Type, a_ControllerId), a_RemoveFromOtherPlayers);
+                => AddController(Controller.Find(ReInput.controllers.m_List, a_Type, a_ControllerId), a_RemoveFromOtherPlayers);
 
             public Controller GetController(ControllerType a_Type, int a_ControllerId)
-                => m_List.Find(c => c.type == a_Type && c.id == a_ControllerId);
-
-            internal void Remove(Controller a_Controller) => m_List.Remove(a_Controller);
+                => Controller.Find(m_List, a_Type, a_ControllerId);
         }
     }
 
@@ -161,7 +150,8 @@ namespace Rewired
         public static ControllerHelper controllers => s_Controllers;
 
         public static event Action<ControllerStatusChangedEventArgs> ControllerConnectedEvent;
-        public static event Action<ControllerStatusChangedEventArgs> ControllerPreDisconnectEvent;
+        /// <summary>No joystick is ever disconnected, so the handlers are not kept.</summary>
+        public static event Action<ControllerStatusChangedEventArgs> ControllerPreDisconnectEvent { add { } remove { } }
 
         // ---- host-facing ----
 
@@ -188,25 +178,15 @@ namespace Rewired
 
         /// <summary>Host: connects a joystick: listed in controllers, given to the system player (and
         /// to player 0 if it has none), then ControllerConnectedEvent is raised.</summary>
-        public static Joystick HostConnectJoystick(int a_UnityId = -1, string a_Name = "Joystick")
+        public static Joystick HostConnectJoystick(int a_UnityId = -1)
         {
             int id = s_Controllers.m_NextJoystickId++;
-            Joystick j = new Joystick(id, a_UnityId >= 0 ? a_UnityId : id + 1, a_Name);
+            Joystick j = new Joystick(id, a_UnityId >= 0 ? a_UnityId : id + 1);
             s_Controllers.m_List.Add(j);
             players.GetSystemPlayer().controllers.AddController(j, false);
             if (players.GetPlayer(0).controllers.Joysticks.Count == 0) players.GetPlayer(0).controllers.AddController(j, false);
-            ControllerConnectedEvent?.Invoke(new ControllerStatusChangedEventArgs(j.name, j.id, j.type));
+            ControllerConnectedEvent?.Invoke(new ControllerStatusChangedEventArgs(j.id, j.type));
             return j;
-        }
-
-        /// <summary>Host: raises ControllerPreDisconnectEvent, then removes the joystick everywhere.</summary>
-        public static void HostDisconnectJoystick(Joystick a_Joystick)
-        {
-            if (a_Joystick == null || !s_Controllers.m_List.Contains(a_Joystick)) return;
-            ControllerPreDisconnectEvent?.Invoke(new ControllerStatusChangedEventArgs(a_Joystick.name, a_Joystick.id, a_Joystick.type));
-            a_Joystick.ReleaseAll();
-            foreach (Player p in players.AllPlayersInternal()) p.controllers.Remove(a_Joystick);
-            s_Controllers.m_List.Remove(a_Joystick);
         }
 
         /// <summary>Host: back to the start state (new players, keyboard and mouse only, no event
@@ -216,14 +196,13 @@ namespace Rewired
             s_Players = new PlayerHelper();
             s_Controllers = new ControllerHelper();
             ControllerConnectedEvent = null;
-            ControllerPreDisconnectEvent = null;
             isReady = true;
         }
 
         public sealed class PlayerHelper
         {
             readonly Dictionary<int, Player> m_Players = new Dictionary<int, Player>();
-            readonly Player m_System = new Player(-1, "System");
+            readonly Player m_System = new Player();
 
             internal PlayerHelper() { }
 
@@ -231,7 +210,7 @@ namespace Rewired
             public Player GetPlayer(int a_PlayerId)
             {
                 if (a_PlayerId < 0) return null;
-                if (!m_Players.TryGetValue(a_PlayerId, out Player p)) m_Players[a_PlayerId] = p = new Player(a_PlayerId, "Player" + a_PlayerId);
+                if (!m_Players.TryGetValue(a_PlayerId, out Player p)) m_Players[a_PlayerId] = p = new Player();
                 return p;
             }
 
@@ -251,13 +230,12 @@ namespace Rewired
 
             internal ControllerHelper()
             {
-                m_List.Add(Keyboard = new Controller(ControllerType.Keyboard, 0, "Keyboard"));
-                m_List.Add(Mouse = new Controller(ControllerType.Mouse, 0, "Mouse"));
+                m_List.Add(Keyboard = new Controller(ControllerType.Keyboard, 0));
+                m_List.Add(new Controller(ControllerType.Mouse, 0));
             }
 
-            /// <summary>Host: the keyboard and mouse, always connected.</summary>
+            /// <summary>Host: the keyboard (the mouse is connected too).</summary>
             public Controller Keyboard { get; }
-            public Controller Mouse { get; }
 
             /// <summary>Every connected controller.</summary>
             public IList<Controller> Controllers => m_List.AsReadOnly();
@@ -267,8 +245,6 @@ namespace Rewired
                 foreach (Controller c in m_List) if (c.GetAnyButtonDown()) return true;
                 return false;
             }
-
-            internal Controller Find(ControllerType a_Type, int a_Id) => m_List.Find(c => c.type == a_Type && c.id == a_Id);
         }
     }
 }

@@ -6,15 +6,10 @@ namespace UnityEngine.AI
 	public struct NavMeshHit
 	{
 		public Vector3 position { get; set; }
-		public Vector3 normal { get; set; }
-		public float distance { get; set; }
-		public int mask { get; set; }
-		public bool hit { get; set; }
 	}
 
 	public sealed class NavMeshPath
 	{
-		public Vector3[] corners { get; internal set; } = new Vector3[0];
 		public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
 	}
 
@@ -25,13 +20,12 @@ namespace UnityEngine.AI
 		// The sampled point is the position itself.
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
-			hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = areaMask, hit = true };
+			hit = new NavMeshHit { position = sourcePosition };
 			return true;
 		}
 
 		public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
 		{
-			path.corners = new[] { sourcePosition, targetPosition };
 			path.status = NavMeshPathStatus.PathComplete;
 			return true;
 		}

@@ -9,21 +9,14 @@ namespace UnityEngine.AI
 		[NonSerialized] bool m_HasPath;
 
 		public float speed { get; set; } = 3.5f;
-		public float stoppingDistance { get; set; }
+		public float stoppingDistance { get; }
 		public bool updateRotation { get; set; } = true;
-		public bool isStopped { get; set; }
-		[field: NonSerialized] public Vector3 velocity { get; set; }
-		[field: NonSerialized] public NavMeshPath path { get; private set; } = new NavMeshPath();
-		public bool hasPath => m_HasPath;
-		public bool pathPending => false;
+		public bool isStopped { get; }
+		[field: NonSerialized] public Vector3 velocity { get; }
+		[field: NonSerialized] public NavMeshPath path { get; } = new NavMeshPath();
 		public bool isOnNavMesh => enabled && gameObject.activeInHierarchy;
-		public float remainingDistance => m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f;
 
-		public Vector3 destination
-		{
-			get => m_HasPath ? m_Destination : transform.position;
-			set => SetDestination(value);
-		}
+		public Vector3 destination { set => SetDestination(value); }
 
 		// Full speed straight at the destination until within stoppingDistance.
 		public Vector3 desiredVelocity
@@ -46,18 +39,5 @@ namespace UnityEngine.AI
 
 		public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) =>
 			NavMesh.CalculatePath(transform.position, targetPosition, NavMesh.AllAreas, path);
-
-		public void ResetPath()
-		{
-			m_HasPath = false;
-			path = new NavMeshPath();
-		}
-
-		public bool Warp(Vector3 newPosition)
-		{
-			transform.position = newPosition;
-			ResetPath();
-			return true;
-		}
 	}
 }

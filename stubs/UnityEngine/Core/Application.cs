@@ -23,17 +23,14 @@ namespace UnityEngine
 			set { s_DataPath = value; }
 		}
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool isPlaying { get { return true; } }
-		public static bool isQuitting { get; private set; }
-		public static string lastOpenedURL { get; private set; }
-		public static void Quit() { isQuitting = true; Debug.Log("Application.Quit"); }
-		public static void OpenURL(string url) { lastOpenedURL = url; Debug.Log("Application.OpenURL " + url); }
+		public static void Quit() { Debug.Log("Application.Quit"); }
+		public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
 	}
 
 	public static class Screen
 	{
-		public static int width { get; set; } = 1920;
-		public static int height { get; set; } = 1080;
+		public static int width { get; } = 1920;
+		public static int height { get; } = 1080;
 		public static bool lockCursor { get; set; }
 	}
 
@@ -42,6 +39,5 @@ namespace UnityEngine
 	public static class Cursor
 	{
 		public static bool visible { get; set; } = true;
-		public static CursorLockMode lockState { get; set; }
 	}
 }

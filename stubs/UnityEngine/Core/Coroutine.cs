@@ -26,25 +26,12 @@ namespace UnityEngine
 		public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
 		public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
 	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return !predicate(); } }
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return predicate(); } }
-	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal enum Phase { Update, EndOfFrame, Fixed }
 		readonly MonoBehaviour owner;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal readonly string methodName;
 		internal bool done;
 		float resumeAt = -1;
 		Coroutine waitingFor;
@@ -55,8 +42,6 @@ namespace UnityEngine
 		{
 			this.owner = owner;
 			stack.Push(routine);
-			string typeName = routine.GetType().Name;
-			methodName = typeName.StartsWith("<") ? typeName.Substring(1, typeName.IndexOf('>') - 1) : typeName;
 		}
 
 		internal bool Runs(IEnumerator routine) { return stack.Contains(routine); }

@@ -1,6 +1,6 @@
 // Engine stand-in: the frame driver. The host (start program, tests) builds objects in code and runs frames here;
 // the engine's messages are sent in the engine's order: Awake/OnEnable on activation, Start before the first Update,
-// FixedUpdate, Update, invokes, coroutines, LateUpdate, end-of-frame coroutines, destruction, scene loads.
+// FixedUpdate, Update, coroutines, LateUpdate, end-of-frame coroutines, destruction, scene loads.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,12 +20,6 @@ namespace UnityEngine
 		public static readonly List<(LogType type, string message)> log = new List<(LogType, string)>();
 		/// Called when a scene is loaded, after the old scene's objects are gone: the host builds the new scene's objects here.
 		public static Action<string> sceneBuilder;
-
-		internal sealed class Invocation
-		{
-			public readonly string method; public float at; public readonly float repeat;
-			public Invocation(string method, float at, float repeat) { this.method = method; this.at = at; this.repeat = repeat; }
-		}
 
 		/// Forgets every object and resets the clock, input and scene: a fresh engine.
 		public static void Reset()
@@ -56,8 +50,7 @@ namespace UnityEngine
 		{
 			inFrame = true;
 			Time.BeginFrame(deltaTime);
-			Input.BeginFrame();
-			foreach (Component c in Live<MonoBehaviour>())
+			foreach (Component c in Live())
 				if (!c.started && c.awoken && ((Behaviour)c).isActiveAndEnabled) { c.started = true; Messages.Call(c, "Start"); }
 			while (fixedClock + Time.fixedDeltaTime <= Time.time)
 			{
@@ -68,7 +61,6 @@ namespace UnityEngine
 				Time.inFixedStep = false;
 			}
 			Broadcast("Update");
-			RunInvokes();
 			RunCoroutines(Coroutine.Phase.Update);
 			Broadcast("LateUpdate");
 			RunCoroutines(Coroutine.Phase.EndOfFrame);
@@ -82,37 +74,26 @@ namespace UnityEngine
 		/// Runs frames until the given game time has passed.
 		public static void RunSeconds(float seconds, float deltaTime = 1f / 60f) { for (float t = 0; t < seconds; t += deltaTime) Step(deltaTime); }
 
-		static IEnumerable<MonoBehaviour> Live<T>()
+		static IEnumerable<MonoBehaviour> Live()
 		{
 			return objects.ToArray().Where(g => !g.destroyed && g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>().ToArray());
 		}
 
 		static void Broadcast(string message)
 		{
-			foreach (MonoBehaviour b in Live<MonoBehaviour>())
+			foreach (MonoBehaviour b in Live())
 				if (b.started && !b.destroyed && b.isActiveAndEnabled) Messages.Call(b, message);
 		}
 
 		/// Sends a message to every active component, as the engine does for OnLevelWasLoaded and the application messages.
 		public static void SendToAll(string message, object value = null)
 		{
-			foreach (MonoBehaviour b in Live<MonoBehaviour>()) if (!b.destroyed && b.awoken) Messages.Call(b, message, value);
-		}
-
-		static void RunInvokes()
-		{
-			foreach (MonoBehaviour b in objects.ToArray().Where(g => !g.destroyed).SelectMany(g => g.components.OfType<MonoBehaviour>().ToArray()))
-				foreach (Invocation inv in b.invocations.ToArray())
-				{
-					if (b.destroyed || Time.time < inv.at) continue;
-					if (inv.repeat < 0) b.invocations.Remove(inv); else inv.at += Math.Max(inv.repeat, 0.0001f);
-					Messages.Call(b, inv.method);
-				}
+			foreach (MonoBehaviour b in Live()) if (!b.destroyed && b.awoken) Messages.Call(b, message, value);
 		}
 
 		static void RunCoroutines(Coroutine.Phase phase)
 		{
-			foreach (MonoBehaviour b in Live<MonoBehaviour>())
+			foreach (MonoBehaviour b in Live())
 				foreach (Coroutine c in b.coroutines.ToArray())
 					if (!b.destroyed && c.Ready(phase)) c.Step();
 		}
@@ -200,7 +181,7 @@ namespace UnityEngine
 		{
 			if (c.destroyed) return;
 			Disable(c);
-			if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); mb.CancelInvoke(); }
+			if (c is MonoBehaviour mb) mb.StopAllCoroutines();
 			if (c.awoken) Messages.Call(c, "OnDestroy");
 			c.destroyed = true;
 		}

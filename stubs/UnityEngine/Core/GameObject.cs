@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -10,7 +9,6 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal readonly List<Component> components = new List<Component>();
 		[NonSerialized] internal bool dontDestroy;
-		[NonSerialized] internal Scene m_Scene;
 		bool m_Active = true;
 		public string tag = "Untagged";
 		public int layer;
@@ -20,7 +18,6 @@ namespace UnityEngine
 		public GameObject(string name, params Type[] componentTypes)
 		{
 			this.name = name;
-			m_Scene = SceneManager.GetActiveScene();
 			EngineHost.objects.Add(this);
 			AddComponentInternal(typeof(Transform));
 			foreach (Type t in componentTypes) AddComponent(t);
@@ -28,12 +25,10 @@ namespace UnityEngine
 
 		public Transform transform { get; internal set; }
 		public GameObject gameObject { get { return this; } }
-		public Scene scene { get { return transform.root.gameObject.dontDestroy ? new Scene("DontDestroyOnLoad", -1) : m_Scene; } }
 		[Obsolete("GameObject.active is obsolete. Use GameObject.SetActive(), GameObject.activeSelf or GameObject.activeInHierarchy.")]
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+		public bool active { get { return activeInHierarchy; } }
 		public bool activeSelf { get { return m_Active; } }
 		public bool activeInHierarchy { get { return m_Active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-		public bool CompareTag(string t) { return tag == t; }
 
 		public void SetActive(bool value)
 		{
@@ -74,8 +69,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
-		public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
-		public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type); }
 		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -89,14 +82,6 @@ namespace UnityEngine
 			if (!includeInactive && !go.activeInHierarchy) return;
 			found.AddRange(go.components.OfType<T>());
 			foreach (Transform child in go.transform.children.ToArray()) Collect(child.gameObject, includeInactive, found);
-		}
-		public T GetComponentInParent<T>() { return GetComponentsInParent<T>().FirstOrDefault(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var found = new List<T>();
-			for (Transform t = transform; t != null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) found.AddRange(t.gameObject.components.OfType<T>());
-			return found.ToArray();
 		}
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
@@ -113,13 +98,6 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			for (Transform t = transform; t != null; t = t.parent) received |= Messages.Send(t.gameObject, methodName, value, true);
-			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
 
 		public static GameObject Find(string name)
 		{
@@ -136,9 +114,6 @@ namespace UnityEngine
 			}
 			return EngineHost.objects.FirstOrDefault(g => !g.destroyed && g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return EngineHost.objects.Where(g => !g.destroyed && g.tag == tag && g.activeInHierarchy).ToArray(); }
 		internal static IEnumerable<GameObject> Roots() { return EngineHost.objects.Where(g => !g.destroyed && g.transform.parent == null).ToArray(); }
 	}
 

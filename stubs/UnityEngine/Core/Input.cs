@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
+		public Vector2 deltaPosition { get; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -24,7 +24,6 @@ namespace UnityEngine
 		public static Vector2 mouseScrollDelta { get; set; }
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
-		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { foreach (var d in downFrame) if (d.Value == Time.frameCount) return true; return false; } }
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
@@ -32,28 +31,26 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) { return upFrame.TryGetValue(key, out int f) && f == Time.frameCount; }
 		public static bool GetKey(string name) { return GetKey(KeyByName(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyByName(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyByName(name)); }
 		static KeyCode KeyByName(string name)
 		{
 			if (System.Enum.TryParse(name.Replace(" ", ""), true, out KeyCode key)) return key;
 			throw new System.ArgumentException("Input Key named: " + name + " is unknown");
 		}
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
+		/// No axis is moved: the host drives input through keys, touches and the input plug-in.
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
+		/// Host: the value an axis answers until set again.
+		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 
 		/// Host: press a key (or mouse button as KeyCode.Mouse0..) in the next frame to run; it stays held until released.
 		public static void PressKey(KeyCode key) { if (held.Add(key)) downFrame[key] = Time.frameCount + 1; }
 		public static void ReleaseKey(KeyCode key) { if (held.Remove(key)) upFrame[key] = Time.frameCount + 1; }
-		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 		public static void SetTouches(params Touch[] current) { touches.Clear(); touches.AddRange(current); }
 
-		internal static void BeginFrame() { }
 		internal static void Reset()
 		{
-			downFrame.Clear(); upFrame.Clear(); held.Clear(); axes.Clear(); touches.Clear();
+			downFrame.Clear(); upFrame.Clear(); held.Clear(); touches.Clear(); axes.Clear();
 			mousePosition = Vector3.zero; mouseScrollDelta = Vector2.zero;
 		}
 	}

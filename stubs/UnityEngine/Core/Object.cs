@@ -11,15 +11,12 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal bool destroyed;
 		[NonSerialized] string m_Name = "";
-		[NonSerialized] static int s_NextId;
-		[NonSerialized] readonly int m_Id = ++s_NextId;
 
 		public string name
 		{
 			get { return this is Component c && c.gameObject != null ? c.gameObject.name : m_Name; }
 			set { if (this is Component c && c.gameObject != null) c.gameObject.name = value; else m_Name = value ?? ""; }
 		}
-		public int GetInstanceID() { return m_Id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		public static bool operator ==(Object a, Object b)
@@ -31,13 +28,9 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public static implicit operator bool(Object o) { return !(o is null) && !o.destroyed; }
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false, null, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false, null, null); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Clone(original, parent, worldPositionStays, null, null); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, null, true, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, true, position, rotation); }
-		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, true, position, rotation); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null, null); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, null, null); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, null, position, rotation); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t)
@@ -55,7 +48,6 @@ namespace UnityEngine
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
-		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 		public static Object[] FindObjectsOfType(Type type)
 		{
@@ -74,7 +66,8 @@ namespace UnityEngine
 	/// Copies a GameObject tree as Instantiate does: serialized fields copied, references inside the tree pointing at the copies.
 	static class Cloner
 	{
-		public static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+		/// A copy kept under parent in its local place, or placed at position and rotation.
+		public static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -88,7 +81,7 @@ namespace UnityEngine
 				foreach (var pair in map.ToArray())
 					if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
 				Transform t = copy.transform;
-				if (parent != null) t.SetParent(parent, worldPositionStays && position == null);
+				if (parent != null) t.SetParent(parent, false);
 				if (position != null) { t.position = position.Value; t.rotation = rotation.Value; }
 			}
 			return (Object)map[original];
@@ -127,25 +120,28 @@ namespace UnityEngine
 
 		static void CopyFields(Component src, Component dst, Dictionary<object, object> map)
 		{
-			if (src is Transform st) { CopyAll(src, dst, src.GetType(), map, typeof(Transform)); return; }
+			if (src is Transform) { CopyAll(src, dst, src.GetType(), map, typeof(Transform)); return; }
 			if (src is Behaviour sb) ((Behaviour)dst).enabledQuiet = sb.enabled;
 			CopyAll(src, dst, src.GetType(), map, typeof(Behaviour), typeof(Component), typeof(MonoBehaviour));
 		}
 
 		static bool IsEngineType(Type t) { return t.Assembly == typeof(Object).Assembly; }
+		static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
+		/// The instance fields the type itself declares, private ones included.
+		static FieldInfo[] Fields(Type t) { return t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly); }
 
 		/// A new script's serialized fields are never null, as the engine's serializer leaves them:
 		/// strings empty, arrays and lists empty, serializable classes created.
 		public static void InitSerialized(object target, int depth = 0)
 		{
 			for (Type t = target.GetType(); t != null && !IsEngineType(t) && t != typeof(object); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				foreach (FieldInfo f in Fields(t))
 				{
 					if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.GetValue(target) != null) continue;
 					Type ft = f.FieldType;
 					if (ft == typeof(string)) f.SetValue(target, "");
 					else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+					else if (IsList(ft)) f.SetValue(target, Activator.CreateInstance(ft));
 					else if (depth < 7 && ft.IsClass && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
 					{
 						object value = Activator.CreateInstance(ft);
@@ -158,12 +154,12 @@ namespace UnityEngine
 		static void CopyAll(object src, object dst, Type type, Dictionary<object, object> map, params Type[] stopAt)
 		{
 			for (Type t = type; t != null && t != typeof(object) && t != typeof(Object) && !stopAt.Contains(t); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				foreach (FieldInfo f in Fields(t))
 				{
 					if (f.IsNotSerialized || f.IsInitOnly) continue;
 					bool serialized = IsEngineType(t) || f.IsPublic || f.IsDefined(typeof(SerializeField), true);
 					if (!serialized) continue;
-					object value = CloneValue(f.GetValue(src), f.FieldType, map, 0);
+					object value = CloneValue(f.GetValue(src), map, 0);
 					if (value != Skip) f.SetValue(dst, value);
 				}
 		}
@@ -172,11 +168,11 @@ namespace UnityEngine
 
 		static object Element(object item, Dictionary<object, object> map, int depth)
 		{
-			object value = CloneValue(item, null, map, depth + 1);
+			object value = CloneValue(item, map, depth + 1);
 			return value == Skip ? item : value;
 		}
 
-		static object CloneValue(object v, Type declared, Dictionary<object, object> map, int depth)
+		static object CloneValue(object v, Dictionary<object, object> map, int depth)
 		{
 			if (v == null) return null;
 			if (v is Object o) return map.TryGetValue(o, out object mapped) ? mapped : o;
@@ -188,7 +184,7 @@ namespace UnityEngine
 				for (int i = 0; i < arr.Length; i++) copy.SetValue(Element(arr.GetValue(i), map, depth), i);
 				return copy;
 			}
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+			if (IsList(t))
 			{
 				var list = (IList)Activator.CreateInstance(t);
 				foreach (object item in (IList)v) list.Add(Element(item, map, depth));
@@ -199,9 +195,9 @@ namespace UnityEngine
 			{
 				object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 				for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
-					foreach (FieldInfo f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					foreach (FieldInfo f in Fields(bt))
 					{
-						object value = f.IsNotSerialized ? Skip : CloneValue(f.GetValue(v), f.FieldType, map, depth + 1);
+						object value = f.IsNotSerialized ? Skip : CloneValue(f.GetValue(v), map, depth + 1);
 						f.SetValue(copy, value == Skip ? null : value);
 					}
 				return copy;

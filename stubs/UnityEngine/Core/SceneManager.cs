@@ -2,7 +2,6 @@
 // DontDestroyOnLoad, makes the named scene the active one, lets the host build it (EngineHost.sceneBuilder),
 // and sends sceneLoaded and OnLevelWasLoaded.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
@@ -12,13 +11,8 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		readonly string m_Name;
-		readonly int m_Index;
-		internal Scene(string name, int buildIndex) { m_Name = name; m_Index = buildIndex; }
+		internal Scene(string name) { m_Name = name; }
 		public string name { get { return m_Name; } }
-		public int buildIndex { get { return m_Index; } }
-		public bool isLoaded { get { return m_Name != null; } }
-		public bool IsValid() { return m_Name != null; }
-		public GameObject[] GetRootGameObjects() { string n = m_Name; return GameObject.Roots().Where(g => g.scene.name == n).ToArray(); }
 		public static bool operator ==(Scene a, Scene b) { return a.m_Name == b.m_Name; }
 		public static bool operator !=(Scene a, Scene b) { return a.m_Name != b.m_Name; }
 		public override bool Equals(object o) { return o is Scene s && s == this; }
@@ -29,16 +23,14 @@ namespace UnityEngine.SceneManagement
 	{
 		/// The scenes of the build, by index; the first is the one the game starts in.
 		public static readonly List<string> buildScenes = new List<string>();
-		static Scene s_Active = new Scene("", 0);
+		static Scene s_Active = new Scene("");
 		static string pending;
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 		public static event UnityAction<Scene, Scene> activeSceneChanged;
-		public static int sceneCount { get { return 1; } }
 
 		public static Scene GetActiveScene() { return s_Active; }
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { pending = sceneName; if (!EngineHost.inFrame) ProcessLoad(); }
-		public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex < buildScenes.Count ? buildScenes[sceneBuildIndex] : "Scene" + sceneBuildIndex); }
 
 		internal static void ProcessLoad()
 		{
@@ -48,8 +40,7 @@ namespace UnityEngine.SceneManagement
 			EngineHost.UnloadScene();
 			Scene old = s_Active;
 			int index = buildScenes.IndexOf(name);
-			s_Active = new Scene(name, index);
-			Time.levelLoadTime = Time.time;
+			s_Active = new Scene(name);
 			using (EngineHost.Hold()) EngineHost.sceneBuilder?.Invoke(name);
 			activeSceneChanged?.Invoke(old, s_Active);
 			sceneLoaded?.Invoke(s_Active, LoadSceneMode.Single);
@@ -58,7 +49,7 @@ namespace UnityEngine.SceneManagement
 
 		internal static void Reset()
 		{
-			s_Active = new Scene("", 0); pending = null; sceneLoaded = null; activeSceneChanged = null; buildScenes.Clear();
+			s_Active = new Scene(""); pending = null; sceneLoaded = null; activeSceneChanged = null; buildScenes.Clear();
 		}
 	}
 }

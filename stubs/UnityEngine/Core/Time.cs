@@ -8,13 +8,10 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-		internal static float levelLoadTime;
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : s_DeltaTime; } }
 		public static float smoothDeltaTime { get { return s_DeltaTime; } }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime { get { return time; } }
 		public static int frameCount { get; private set; }
 		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value < 0 ? 0 : value; } }
 
@@ -30,7 +27,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			time = unscaledTime = realtimeSinceStartup = levelLoadTime = s_DeltaTime = unscaledDeltaTime = 0;
+			time = unscaledTime = realtimeSinceStartup = s_DeltaTime = unscaledDeltaTime = 0;
 			s_TimeScale = 1f; fixedDeltaTime = 0.02f; frameCount = 0; inFixedStep = false;
 		}
 	}

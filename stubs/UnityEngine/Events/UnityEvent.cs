@@ -13,8 +13,6 @@ namespace UnityEngine.Events
 		[NonSerialized] List<UnityAction> m_Calls;
 
 		public void AddListener(UnityAction call) { (m_Calls ??= new List<UnityAction>()).Add(call); }
-		public void RemoveListener(UnityAction call) { m_Calls?.Remove(call); }
-		public void RemoveAllListeners() { m_Calls?.Clear(); }
 		public void Invoke() { if (m_Calls != null) foreach (UnityAction call in m_Calls.ToArray()) call(); }
 	}
 
@@ -25,7 +23,6 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction<T0> call) { (m_Calls ??= new List<UnityAction<T0>>()).Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { m_Calls?.Remove(call); }
-		public void RemoveAllListeners() { m_Calls?.Clear(); }
 		public void Invoke(T0 arg0) { if (m_Calls != null) foreach (UnityAction<T0> call in m_Calls.ToArray()) call(arg0); }
 	}
 }

@@ -10,8 +10,6 @@ namespace UnityEngine
 			null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
 			null, null, null, null, null, null, null, null };
 
-		public int value { get => m_Mask; set => m_Mask = value; }
-
 		public static implicit operator int(LayerMask mask) => mask.m_Mask;
 		public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
@@ -24,8 +22,6 @@ namespace UnityEngine
 				if (s_Names[i] == null) { s_Names[i] = layerName; return i; }
 			return -1;
 		}
-
-		public static string LayerToName(int layer) => layer >= 0 && layer < s_Names.Length ? s_Names[layer] ?? "" : "";
 
 		public static int GetMask(params string[] layerNames)
 		{

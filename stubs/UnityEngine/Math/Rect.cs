@@ -7,14 +7,8 @@ namespace UnityEngine
 
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 
-		public float xMin => x;
-		public float yMin => y;
-		public float xMax => x + width;
-		public float yMax => y + height;
-
 		public Vector2 center
 		{
-			get => new Vector2(x + width * 0.5f, y + height * 0.5f);
 			set { x = value.x - width * 0.5f; y = value.y - height * 0.5f; }
 		}
 	}

@@ -13,14 +13,11 @@ namespace UnityEngine
 		public Vector3 center { get; set; } = Vector3.zero;
 		public float height { get; set; } = 2f;
 		public float radius { get; set; } = 0.5f;
-		public float slopeLimit { get; set; } = 45f;
-		public float stepOffset { get; set; } = 0.3f;
-		public float skinWidth { get; set; } = 0.08f;
+		public float slopeLimit { get; } = 45f;
+		public float skinWidth { get; } = 0.08f;
 		[field: NonSerialized] public bool isGrounded { get; private set; }
 		[field: NonSerialized] public Vector3 velocity { get; private set; }
 		[field: NonSerialized] public CollisionFlags collisionFlags { get; private set; }
-
-		[NonSerialized] float m_FallSpeed;
 
 		// World centre, radius and half height of the capsule, which stays upright whatever the rotation.
 		void Capsule(out Vector3 c, out float r, out float half)
@@ -29,12 +26,6 @@ namespace UnityEngine
 			c = transform.TransformPoint(center);
 			r = Math.Abs(radius) * MaxAbs(s.x, s.z);
 			half = Math.Max(Math.Abs(height * s.y) * 0.5f, r);
-		}
-
-		internal override Bounds GetWorldBounds()
-		{
-			Capsule(out Vector3 c, out float r, out float half);
-			return new Bounds(c, new Vector3(r, half, r) * 2f);
 		}
 
 		internal override bool RaycastShape(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
@@ -127,14 +118,6 @@ namespace UnityEngine
 			isGrounded = (flags & CollisionFlags.Below) != 0;
 			velocity = Time.deltaTime > 0f ? move / Time.deltaTime : Vector3.zero;
 			return flags;
-		}
-
-		// Moves at speed (units per second, y ignored) with gravity added; true when grounded.
-		public bool SimpleMove(Vector3 speed)
-		{
-			m_FallSpeed = (isGrounded ? 0f : m_FallSpeed) + Physics.gravity.y * Time.deltaTime;
-			Move(new Vector3(speed.x, m_FallSpeed, speed.z) * Time.deltaTime);
-			return isGrounded;
 		}
 	}
 }

@@ -7,10 +7,6 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
-		public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
-		public Bounds bounds => GetWorldBounds();
-
-		internal virtual Bounds GetWorldBounds() => new Bounds(transform.position, Vector3.zero);
 
 		// Distance along the unit direction to where the ray enters the shape; a ray that starts
 		// inside the shape does not hit it.
@@ -46,15 +42,6 @@ namespace UnityEngine
 		{
 			Vector3 s = Vector3.Scale(size, transform.lossyScale) * 0.5f;
 			return new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z));
-		}
-
-		internal override Bounds GetWorldBounds()
-		{
-			Quaternion rot = transform.rotation;
-			Vector3 h = HalfExtents(), ax = rot * new Vector3(h.x, 0f, 0f), ay = rot * new Vector3(0f, h.y, 0f), az = rot * new Vector3(0f, 0f, h.z);
-			Vector3 extents = new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x),
-				Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y), Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
-			return new Bounds(transform.TransformPoint(center), extents * 2f);
 		}
 
 		internal override bool RaycastShape(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
@@ -99,7 +86,7 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center { get; set; } = Vector3.zero;
+		public Vector3 center { get; } = Vector3.zero;
 		public float radius { get; set; } = 0.5f;
 
 		float WorldRadius()
@@ -107,8 +94,6 @@ namespace UnityEngine
 			Vector3 s = transform.lossyScale;
 			return Math.Abs(radius) * Math.Max(MaxAbs(s.x, s.y), Math.Abs(s.z));
 		}
-
-		internal override Bounds GetWorldBounds() => new Bounds(transform.TransformPoint(center), Vector3.one * (2f * WorldRadius()));
 
 		internal override bool RaycastShape(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
 		{

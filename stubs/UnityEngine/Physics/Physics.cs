@@ -20,7 +20,6 @@ namespace UnityEngine
 		public float distance { get; set; }
 		public Collider collider => m_Collider;
 		public Transform transform => m_Collider ? m_Collider.transform : null;
-		public Rigidbody rigidbody => m_Collider ? m_Collider.attachedRigidbody : null;
 	}
 
 	public static class Physics
@@ -29,8 +28,7 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 		public const int AllLayers = ~0;
 
-		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-		public static bool queriesHitTriggers { get; set; } = true;
+		public static bool queriesHitTriggers { get; } = true;
 
 		static readonly HashSet<(Collider, Collider)> s_Ignored = new HashSet<(Collider, Collider)>();
 
@@ -68,7 +66,11 @@ namespace UnityEngine
 		internal static bool Cast(Vector3 origin, Vector3 direction, float maxDistance, Func<Collider, bool> accept, out RaycastHit hitInfo)
 		{
 			var colliders = Colliders(AllLayers, QueryTriggerInteraction.Collide).FindAll(c => accept(c));
-			List<RaycastHit> hits = Hits(colliders, origin, direction, maxDistance);
+			return Nearest(Hits(colliders, origin, direction, maxDistance), out hitInfo);
+		}
+
+		static bool Nearest(List<RaycastHit> hits, out RaycastHit hitInfo)
+		{
 			hitInfo = hits.Count > 0 ? hits[0] : default;
 			return hits.Count > 0;
 		}
@@ -76,9 +78,7 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,
 			int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
-			List<RaycastHit> hits = Hits(Colliders(layerMask, queryTriggerInteraction), origin, direction, maxDistance);
-			hitInfo = hits.Count > 0 ? hits[0] : default;
-			return hits.Count > 0;
+			return Nearest(Hits(Colliders(layerMask, queryTriggerInteraction), origin, direction, maxDistance), out hitInfo);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,

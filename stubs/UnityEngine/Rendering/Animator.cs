@@ -14,7 +14,6 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) { bools[name] = value; }
 		public bool GetBool(string name) { return bools.TryGetValue(name, out var v) && v; }
 		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { return floats.TryGetValue(name, out var v) ? v : 0f; }
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
 		public void StopPlayback() { }
 	}

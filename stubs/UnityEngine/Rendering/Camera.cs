@@ -1,4 +1,4 @@
-// Engine stand-in: cameras, with a plain perspective or orthographic screen mapping.
+// Engine stand-in: cameras, with a plain perspective screen mapping.
 namespace UnityEngine
 {
 	[System.Flags]
@@ -6,22 +6,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public static Camera main
-		{
-			get
-			{
-				Camera first = null;
-				foreach (var c in FindObjectsOfType<Camera>())
-				{
-					if (c.gameObject.tag == "MainCamera") return c;
-					if (first == null) first = c;
-				}
-				return first;
-			}
-		}
-
 		public float fieldOfView { get; set; } = 60f;
-		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
@@ -37,11 +22,13 @@ namespace UnityEngine
 			x0 = rect.x * w; y0 = rect.y * h; halfW = rect.width * w / 2f; halfH = rect.height * h / 2f;
 		}
 
+		float TanHalfFov() { return Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
+
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			Viewport(out float x0, out float y0, out float hw, out float hh);
 			Vector3 c = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-			float k = orthographic ? hh / orthographicSize : hh / (c.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad));
+			float k = hh / (c.z * TanHalfFov());
 			return new Vector3(x0 + hw + c.x * k, y0 + hh + c.y * k, c.z);
 		}
 
@@ -49,9 +36,7 @@ namespace UnityEngine
 		{
 			Viewport(out float x0, out float y0, out float hw, out float hh);
 			float dx = (position.x - x0 - hw) / hh, dy = (position.y - y0 - hh) / hh;
-			if (orthographic)
-				return new Ray(transform.position + transform.rotation * new Vector3(dx * orthographicSize, dy * orthographicSize, 0f), transform.forward);
-			float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float t = TanHalfFov();
 			return new Ray(transform.position, (transform.rotation * new Vector3(dx * t, dy * t, 1f)).normalized);
 		}
 	}

@@ -11,7 +11,6 @@ namespace UnityEngine
 			public ParticleSystemCurveMode mode { get; set; }
 			public float constantMin { get; set; }
 			public float constantMax { get; set; }
-			public float constant { get { return constantMax; } set { constantMax = value; } }
 			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
 		}
 

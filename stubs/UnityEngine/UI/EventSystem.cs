@@ -4,11 +4,10 @@ using System.Collections.Generic;
 namespace UnityEngine.EventSystems
 {
 	public interface IEventSystemHandler { }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+	public interface IPointerEnterHandler : IEventSystemHandler { }
+	public interface IPointerExitHandler : IEventSystemHandler { }
 	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
 	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
 
 	public class BaseEventData
 	{
@@ -23,7 +22,7 @@ namespace UnityEngine.EventSystems
 
 	public struct RaycastResult
 	{
-		public GameObject gameObject { get; set; }
+		public GameObject gameObject { get; }
 	}
 
 	public abstract class UIBehaviour : MonoBehaviour
@@ -38,10 +37,9 @@ namespace UnityEngine.EventSystems
 		{
 			get
 			{
-				if (s_Current == null) foreach (var e in FindObjectsOfType<EventSystem>()) { s_Current = e; break; }
+				if (s_Current == null) s_Current = FindObjectOfType<EventSystem>();
 				return s_Current;
 			}
-			set { s_Current = value; }
 		}
 
 		public GameObject firstSelectedGameObject;

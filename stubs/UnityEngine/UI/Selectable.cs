@@ -16,11 +16,11 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Button : Selectable, ISubmitHandler
+	public class Button : Selectable
 	{
 		public class ButtonClickedEvent : UnityEvent { }
 
-		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+		public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
 		public virtual void OnSubmit(BaseEventData eventData)
 		{

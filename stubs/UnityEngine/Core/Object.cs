@@ -130,6 +130,9 @@ namespace UnityEngine
 		/// The instance fields the type itself declares, private ones included.
 		static FieldInfo[] Fields(Type t) { return t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly); }
 
+		/// A script field the engine's serializer keeps: public or [SerializeField], not [NonSerialized] or readonly.
+		static bool Serialized(FieldInfo f) { return !f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)); }
+
 		/// A new script's serialized fields are never null, as the engine's serializer leaves them:
 		/// strings empty, arrays and lists empty, serializable classes created.
 		public static void InitSerialized(object target, int depth = 0)
@@ -137,7 +140,7 @@ namespace UnityEngine
 			for (Type t = target.GetType(); t != null && !IsEngineType(t) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in Fields(t))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.GetValue(target) != null) continue;
+					if (!Serialized(f) || f.GetValue(target) != null) continue;
 					Type ft = f.FieldType;
 					if (ft == typeof(string)) f.SetValue(target, "");
 					else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
@@ -156,9 +159,7 @@ namespace UnityEngine
 			for (Type t = type; t != null && t != typeof(object) && t != typeof(Object) && !stopAt.Contains(t); t = t.BaseType)
 				foreach (FieldInfo f in Fields(t))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly) continue;
-					bool serialized = IsEngineType(t) || f.IsPublic || f.IsDefined(typeof(SerializeField), true);
-					if (!serialized) continue;
+					if (f.IsNotSerialized || f.IsInitOnly || !(IsEngineType(t) || Serialized(f))) continue;
 					object value = CloneValue(f.GetValue(src), map, 0);
 					if (value != Skip) f.SetValue(dst, value);
 				}

@@ -1,5 +1,6 @@
 // The main menu scene, built in code as the engine would load it: the menu's screens, the loading screen,
-// the persistent data parent with its scene objects manager, and the intro cutscene with one shot.
+// the persistent data parent with its scene objects manager, the intro cutscene with one shot, analytics, and
+// the console sign-out handler (made once: it keeps itself across scene loads).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -61,6 +62,9 @@ public class MenuScene
 			manager.persistentObjects = new GameObject[0];
 			manager.activeScenes = new[] { FirstScene };
 			manager.inactiveScenes = new[] { "menu" };
+
+			new GameObject("Analytics").AddComponent<GoogleAnalytics>();
+			if (!Object.FindObjectOfType<userSignOutHandler>()) new GameObject("UserSignOutHandler").AddComponent<userSignOutHandler>();
 		}
 		return scene;
 	}

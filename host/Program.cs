@@ -3,7 +3,8 @@
 //   (empty line) or "any"  press any key          "play"     the Play button (StartGame)
 //   a button name (Action, Jump, Shoot, ...)      "signout"  the console signs the user out
 //   "wait N"  run N seconds                       "quit"     end
-//   "set KEY N"  saves an int through saveManager   "get KEY"  prints it
+//   "set KEY N"  sets an int through saveManager (not the purchase key)   "get KEY"  prints it
+// Quitting, or the end of the input, quits through Application.Quit, which saves the prefs to the user's storage.
 using System;
 using JALVIBEX.ConsoleManagers.User;
 using Rewired;
@@ -31,12 +32,14 @@ public static class Program
 			if (line == "" || line == "any") Press("Submit");
 			else if (line == "play") { if (scene.play.isActiveAndEnabled) scene.play.onClick.Invoke(); }
 			else if (line == "signout") ConsoleUserManager.Instance.HostSignOut();
-			else if (words[0] == "wait" && words.Length > 1) { Run(float.Parse(words[1])); continue; }
-			else if (words[0] == "set" && words.Length > 2) { saveManager.SetInt(words[1], int.Parse(words[2])); saveManager.Save(); }
+			else if (words[0] == "wait" && words.Length > 1) { if (float.TryParse(words[1], out float s)) Run(s); else Console.WriteLine("not a number: " + words[1]); continue; }
+			else if (words[0] == "set" && words.Length > 2 && words[1] == "aStoryUnlocked") Console.WriteLine("refused: a purchase is not set here");
+			else if (words[0] == "set" && words.Length > 2) { if (int.TryParse(words[2], out int n)) saveManager.SetInt(words[1], n); else Console.WriteLine("not a number: " + words[2]); }
 			else if (words[0] == "get" && words.Length > 1) Console.WriteLine(words[1] + " = " + saveManager.GetInt(words[1]));
 			else Press(line);
 			Run(0.5f);
 		}
+		Application.Quit();
 	}
 
 	static void Press(string button)

@@ -29,6 +29,7 @@ public class MenuTests : GameTest
 		Assert.True(scene.menu.m_PressToPlayParent.activeSelf);
 		Assert.False(scene.loading.IsLoading);
 		Assert.True(scene.data.sceneObjMgr.gameObject.activeSelf);
+		Assert.True(Logged("Analytics: game installed"));
 
 		scene.play.onClick.Invoke();
 		Assert.True(scene.intro.gameObject.activeSelf);
@@ -45,7 +46,7 @@ public class MenuTests : GameTest
 		Press("Submit");
 		Frames(2);
 		saveManager.SetInt("chunks", 1234);
-		saveManager.Save();
+		Application.Quit();
 
 		EngineHost.Reset();
 		LocalPlayerPrefs.DeleteAll();
@@ -75,7 +76,6 @@ public class MenuTests : GameTest
 
 		Press("Submit");
 		Frames(2);
-		Make<userSignOutHandler>();
 		scene.play.onClick.Invoke();
 		Seconds(4);
 		Assert.Equal(MenuScene.FirstScene, SceneManager.GetActiveScene().name);

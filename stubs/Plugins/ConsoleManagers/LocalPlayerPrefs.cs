@@ -16,6 +16,9 @@ namespace JALVIBEX.ConsoleManagers.Storage
         static readonly Dictionary<string, string> s_Strings = new Dictionary<string, string>();
         static readonly Dictionary<string, byte[]> s_Bytes = new Dictionary<string, byte[]>();
 
+        /// <summary>Saved when the application quits, as the engine saves its prefs.</summary>
+        static LocalPlayerPrefs() { Application.quitting += Save; }
+
         /// <summary>Raised by Save(); listeners write SerializePlayerPrefsToBytes() to storage.</summary>
         public static event Action OnLocalPlayerPrefsSaved;
 

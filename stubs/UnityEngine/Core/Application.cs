@@ -23,7 +23,9 @@ namespace UnityEngine
 			set { s_DataPath = value; }
 		}
 		public static int targetFrameRate { get; set; } = -1;
-		public static void Quit() { Debug.Log("Application.Quit"); }
+		/// Raised by Quit, as the engine does before the application ends.
+		public static event Action quitting;
+		public static void Quit() { Debug.Log("Application.Quit"); quitting?.Invoke(); }
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
 	}
 

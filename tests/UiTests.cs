@@ -184,6 +184,9 @@ public class UiTests : GameTest, System.IDisposable
 
 		Press("Pause");
 		Assert.True(p.pauseMenu.activeSelf && p.bg.activeSelf);
+		float paused = Time.time;
+		Frames(3);
+		Assert.True(pauseManager.IsPaused && Time.time == paused);
 		p.doOptions();
 		Assert.True(hud.options.optionsMenu.activeSelf);
 		Assert.False(p.pauseMenu.activeSelf);
@@ -191,6 +194,8 @@ public class UiTests : GameTest, System.IDisposable
 		Assert.True(p.pauseMenu.activeSelf);
 		p.doResume();
 		Assert.False(p.pauseMenu.activeSelf || p.bg.activeSelf);
+		Frames(1);
+		Assert.True(Time.time > paused);
 
 		Press("Pause");
 		p.doMenu();

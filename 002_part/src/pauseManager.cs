@@ -18,8 +18,6 @@ public class pauseManager : MonoBehaviourSingleton<pauseManager>
     {
         get
         {
-            // Reads the time scale, not the paused field; setPauseState never changes the time
-            // scale, so the two can disagree.
             return Time.timeScale == 0;
         }
     }
@@ -133,6 +131,7 @@ public class pauseManager : MonoBehaviourSingleton<pauseManager>
             }
         }
         paused = state;
+        Time.timeScale = state ? 0 : 1;
         this.pauseMenu.SetActive(state);
         this.bg.SetActive(state);
         // While paused, hide whichever bottom bar matches the player's vehicle state, and restore

@@ -53,7 +53,7 @@ public class MissionsTests : GameTest
 		Scene(fetch);
 		sideMissionManager.manager.addNewMission(fetch);
 		merchantUI ui = MerchantPanel();
-		var npc = Make<merchantNPC>(n => { n.merchantIcon = n.gameObject.AddComponent<SpriteRenderer>(); n.questItems = new[] {
+		var npc = Make<merchantNPC>(n => { n.merchantIcon = n.gameObject.AddComponent<SpriteRenderer>(); n.lockOnAccept = false; n.noItemInfo = new[] { new merchantNPC.noItem() }; n.questItems = new[] {
 			new merchantNPC.questItem { name = "Gem", questProgressId = "gems", cost = 5 },
 			new merchantNPC.questItem { name = "Part", questProgressId = "parts", cost = 30 } }; });
 		chunksManager.chunks = 50;
@@ -69,6 +69,13 @@ public class MissionsTests : GameTest
 		Assert.Equal(20, saveManager.GetInt("chunks"));
 		Assert.Equal(1, Saved()[0].currentProgress);
 		Assert.Equal("+1 Part", Note());
+
+		chunksManager.chunks = 30;
+		npc.doRaycastEvent(3);
+		ui.acceptedOffer();
+		Assert.Empty(Saved());
+		npc.doRaycastEvent(3);
+		Assert.Equal("Nothing for Sale", ui.title.text);
 		NoExceptions();
 	}
 

@@ -110,11 +110,11 @@ GameObject temp = (GameObject)Instantiate(mounts[rand].mountObject, mountPositio
     void findMissionItem()
     {
         sideMissionManager.savedMission[] savedMissions = sideMissionManager.manager.getSavedMissions();
+        curQuestItem = null;
         if (savedMissions != null)
         {
             // Takes the first quest item matching a saved mission, in saved-mission order; setting
-            // both indices to their lengths ends both loops. With no match, curQuestItem keeps its
-            // earlier value.
+            // both indices to their lengths ends both loops. With no match, curQuestItem stays null.
             for (int i = 0; i < savedMissions.Length; i++)
             {
                 for (int o = 0; o < questItems.Length; o++)

@@ -923,7 +923,6 @@ public static GameObject activePuggles;
 			lastWeapon = curWeapon;
 		
 		curWeapon = to;
-		updateWeaponStats( curWeapon );
 		switchScript.updateButtonImage( weapons[to].buttonImage );
 		
 		yield return new WaitForSeconds( 0.25f );

@@ -495,6 +495,12 @@ public class ScanTests : GameTest
 		Assert.Equal(weapons.gunParent, gun.transform.parent);
 		crate.pressedPickupButton();
 		Assert.False(weapons.isCarryingObject());
+		Press("Cancel");
+		Assert.Null(gun.transform.parent);
+		weapons.mobileButtonDown();
+		Assert.True(weapons.shooting);
+		weapons.mobileButtonUp();
+		gun.SendMessage("doRaycastEvent", 2f);
 
 		weapons.mobileButtonDown();
 		Seconds(0.5f);

@@ -868,6 +868,7 @@ public static GameObject activePuggles;
             {
                 pickupButton.button.setButtonState(false, string.Empty, null);
             }
+            unholsterWeapon();
         }
 	}
 	

@@ -307,6 +307,11 @@ public class PlayerTests : GameTest
 		Input.SetTouches();
 		Frames(1);
 		Assert.False(controls.endJoy.GetComponent<Image>().enabled);
+		float yaw = player.transform.eulerAngles.y;
+		Input.SetTouches(new Touch { fingerId = 2, position = new Vector2(1500, 300), deltaPosition = new Vector2(20, 0), phase = TouchPhase.Moved });
+		Seconds(0.25f);
+		Input.SetTouches();
+		Assert.True(player.transform.eulerAngles.y > yaw + 5f, "turned " + player.transform.eulerAngles);
 
 		Make<staticRecoverPlayer>(r => r.transform.position = new Vector3(5, 0, 5));
 		Frames(1);

@@ -297,6 +297,14 @@ public class PlayerTests : GameTest
 		Assert.False(controls.glideSrc.isPlaying);
 		Assert.InRange(player.transform.position.y, ground - 0.2f, ground + 0.2f);
 
+		Make<BoxCollider>(b => { b.size = new Vector3(10, 1, 10); b.transform.position = new Vector3(50, 0, 0); b.transform.eulerAngles = new Vector3(60, 0, 0); });
+		player.transform.position = new Vector3(50, 3, 0);
+		Seconds(1f);
+		float slope = player.transform.position.y;
+		Press("Jump");
+		Seconds(0.3f);
+		Assert.InRange(player.transform.position.y, slope - 0.2f, slope + 0.2f);
+
 		Vector3 before = player.transform.position;
 		Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(300, 300), phase = TouchPhase.Began });
 		Frames(1);

@@ -69,16 +69,18 @@ namespace UnityEngine
 		bool Blocks(Collider other) => other != this && !other.isTrigger && other.gameObject != gameObject && !Physics.GetIgnoreCollision(this, other);
 
 		// Nearest blocking hit from any of the origins along the direction.
-		float Probe(Vector3[] origins, Vector3 direction, float maxDistance)
+		float Probe(Vector3[] origins, Vector3 direction, float maxDistance, out RaycastHit nearest)
 		{
-			float nearest = float.PositiveInfinity;
+			nearest = new RaycastHit { distance = float.PositiveInfinity };
 			foreach (Vector3 origin in origins)
-				if (Physics.Cast(origin, direction, maxDistance, Blocks, out RaycastHit hit) && hit.distance < nearest) nearest = hit.distance;
-			return nearest;
+				if (Physics.Cast(origin, direction, maxDistance, Blocks, out RaycastHit hit) && hit.distance < nearest.distance) nearest = hit;
+			return nearest.distance;
 		}
 
+		void Touched(RaycastHit hit) => SendMessage("OnControllerColliderHit", new ControllerColliderHit(hit.collider, hit.point, hit.normal), SendMessageOptions.DontRequireReceiver);
+
 		// Moves by motion (no gravity added): sideways until a wall is within the radius, down until
-		// the feet reach the ground, up until the head touches a ceiling. Collision messages are not sent.
+		// the feet reach the ground, up until the head touches a ceiling, sending OnControllerColliderHit for what stops it.
 		public CollisionFlags Move(Vector3 motion)
 		{
 			if (!enabled || !gameObject.activeInHierarchy) return CollisionFlags.None;
@@ -91,9 +93,9 @@ namespace UnityEngine
 			if (sideLength > 1e-6f)
 			{
 				Vector3 dir = side / sideLength, limb = Vector3.up * (half - r);
-				float d = Probe(new[] { c, c + limb, c - limb }, dir, sideLength + r + skinWidth);
+				float d = Probe(new[] { c, c + limb, c - limb }, dir, sideLength + r + skinWidth, out RaycastHit wall);
 				float allowed = Math.Min(sideLength, Math.Max(0f, d - r - skinWidth));
-				if (allowed < sideLength) flags |= CollisionFlags.Sides;
+				if (allowed < sideLength) { flags |= CollisionFlags.Sides; Touched(wall); }
 				move = dir * allowed;
 				c += move;
 			}
@@ -103,10 +105,11 @@ namespace UnityEngine
 				float dy = Math.Abs(motion.y), spread = r * 0.7f;
 				Vector3 dir = motion.y < 0f ? Vector3.down : Vector3.up;
 				Vector3[] origins = { c, c + Vector3.right * spread, c + Vector3.left * spread, c + Vector3.forward * spread, c + Vector3.back * spread };
-				float gap = Probe(origins, dir, half + dy + ContactOffset) - half;
+				float gap = Probe(origins, dir, half + dy + ContactOffset, out RaycastHit floor) - half;
 				if (gap <= dy + ContactOffset)
 				{
 					flags |= motion.y < 0f ? CollisionFlags.Below : CollisionFlags.Above;
+					Touched(floor);
 					// Feet sunk into the ground are lifted back onto it.
 					move += motion.y < 0f ? Vector3.down * gap : Vector3.up * Math.Max(0f, gap);
 				}

@@ -1,5 +1,5 @@
-// Engine stand-in: the data passed with OnCollisionEnter (made by the host) and OnControllerColliderHit (the scripts
-// take it; the stand-in CharacterController sends no collision messages).
+// Engine stand-in: the data passed with OnCollisionEnter (made by the host) and OnControllerColliderHit (sent by the
+// stand-in CharacterController's Move).
 namespace UnityEngine
 {
 	public class Collision
@@ -12,6 +12,8 @@ namespace UnityEngine
 
 	public class ControllerColliderHit
 	{
+		internal ControllerColliderHit(Collider collider, Vector3 point, Vector3 normal) { this.collider = collider; this.point = point; this.normal = normal; }
+
 		public Collider collider { get; }
 		public Vector3 point { get; }
 		public Vector3 normal { get; }

@@ -143,8 +143,8 @@ namespace Rewired
         static PlayerHelper s_Players = new PlayerHelper();
         static ControllerHelper s_Controllers = new ControllerHelper();
 
-        /// <summary>True once input is set up; true from the start, the host may set it false to test waiting.</summary>
-        public static bool isReady { get; set; } = true;
+        /// <summary>True once input is set up; true from the start.</summary>
+        public static bool isReady { get; } = true;
 
         public static PlayerHelper players => s_Players;
         public static ControllerHelper controllers => s_Controllers;
@@ -190,13 +190,12 @@ namespace Rewired
         }
 
         /// <summary>Host: back to the start state (new players, keyboard and mouse only, no event
-        /// subscribers, ready).</summary>
+        /// subscribers).</summary>
         public static void HostReset()
         {
             s_Players = new PlayerHelper();
             s_Controllers = new ControllerHelper();
             ControllerConnectedEvent = null;
-            isReady = true;
         }
 
         public sealed class PlayerHelper

@@ -6,12 +6,11 @@ namespace UnityEngine
 		static float s_DeltaTime, s_TimeScale = 1f;
 		internal static bool inFixedStep;
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : s_DeltaTime; } }
 		public static float smoothDeltaTime { get { return s_DeltaTime; } }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float fixedDeltaTime { get; } = 0.02f;
 		public static int frameCount { get; private set; }
 		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value < 0 ? 0 : value; } }
 
@@ -21,14 +20,13 @@ namespace UnityEngine
 			unscaledDeltaTime = dt;
 			s_DeltaTime = dt * s_TimeScale;
 			time += s_DeltaTime;
-			unscaledTime += dt;
 			realtimeSinceStartup += dt;
 		}
 
 		internal static void Reset()
 		{
-			time = unscaledTime = realtimeSinceStartup = s_DeltaTime = unscaledDeltaTime = 0;
-			s_TimeScale = 1f; fixedDeltaTime = 0.02f; frameCount = 0; inFixedStep = false;
+			time = realtimeSinceStartup = s_DeltaTime = unscaledDeltaTime = 0;
+			s_TimeScale = 1f; frameCount = 0; inFixedStep = false;
 		}
 	}
 }

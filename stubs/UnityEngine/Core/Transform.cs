@@ -6,8 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum Space { World = 0, Self = 1 }
-
 	public class Transform : Component, IEnumerable
 	{
 		[NonSerialized] internal Transform m_Parent;
@@ -113,6 +111,5 @@ namespace UnityEngine
 	{
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 sizeDelta = new Vector2(100, 100);
-		public enum Axis { Horizontal = 0, Vertical = 1 }
 	}
 }

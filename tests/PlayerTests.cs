@@ -297,6 +297,14 @@ public class PlayerTests : GameTest
 		Assert.False(controls.glideSrc.isPlaying);
 		Assert.InRange(player.transform.position.y, ground - 0.2f, ground + 0.2f);
 
+		Make<BoxCollider>(b => { b.size = new Vector3(10, 1, 10); b.transform.position = new Vector3(50, 0, 0); b.transform.eulerAngles = new Vector3(60, 0, 0); });
+		player.transform.position = new Vector3(50, 3, 0);
+		Seconds(1f);
+		float slope = player.transform.position.y;
+		Press("Jump");
+		Seconds(0.3f);
+		Assert.InRange(player.transform.position.y, slope - 0.2f, slope + 0.2f);
+
 		Vector3 before = player.transform.position;
 		Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(300, 300), phase = TouchPhase.Began });
 		Frames(1);
@@ -307,6 +315,11 @@ public class PlayerTests : GameTest
 		Input.SetTouches();
 		Frames(1);
 		Assert.False(controls.endJoy.GetComponent<Image>().enabled);
+		float yaw = player.transform.eulerAngles.y;
+		Input.SetTouches(new Touch { fingerId = 2, position = new Vector2(1500, 300), deltaPosition = new Vector2(20, 0), phase = TouchPhase.Moved });
+		Seconds(0.25f);
+		Input.SetTouches();
+		Assert.True(player.transform.eulerAngles.y > yaw + 5f, "turned " + player.transform.eulerAngles);
 
 		Make<staticRecoverPlayer>(r => r.transform.position = new Vector3(5, 0, 5));
 		Frames(1);

@@ -868,6 +868,7 @@ public static GameObject activePuggles;
             {
                 pickupButton.button.setButtonState(false, string.Empty, null);
             }
+            unholsterWeapon();
         }
 	}
 	
@@ -923,7 +924,6 @@ public static GameObject activePuggles;
 			lastWeapon = curWeapon;
 		
 		curWeapon = to;
-		updateWeaponStats( curWeapon );
 		switchScript.updateButtonImage( weapons[to].buttonImage );
 		
 		yield return new WaitForSeconds( 0.25f );

@@ -36,8 +36,6 @@ namespace UnityEngine
 		public static bool lockCursor { get; set; }
 	}
 
-	public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
-
 	public static class Cursor
 	{
 		public static bool visible { get; set; } = true;

@@ -33,8 +33,12 @@ public static class Program
 			else if (line == "play") { if (scene.play.isActiveAndEnabled) scene.play.onClick.Invoke(); }
 			else if (line == "signout") ConsoleUserManager.Instance.HostSignOut();
 			else if (words[0] == "wait" && words.Length > 1) { if (float.TryParse(words[1], out float s)) Run(s); else Console.WriteLine("not a number: " + words[1]); continue; }
-			else if (words[0] == "set" && words.Length > 2 && words[1] == "aStoryUnlocked") Console.WriteLine("refused: a purchase is not set here");
-			else if (words[0] == "set" && words.Length > 2) { if (int.TryParse(words[2], out int n)) saveManager.SetInt(words[1], n); else Console.WriteLine("not a number: " + words[2]); }
+			else if (words[0] == "set" && words.Length > 2)
+			{
+				if (words[1] == "aStoryUnlocked") Console.WriteLine("refused: a purchase is not set here");
+				else if (int.TryParse(words[2], out int n)) saveManager.SetInt(words[1], n);
+				else Console.WriteLine("not a number: " + words[2]);
+			}
 			else if (words[0] == "get" && words.Length > 1) Console.WriteLine(words[1] + " = " + saveManager.GetInt(words[1]));
 			else Press(line);
 			Run(0.5f);

@@ -862,14 +862,8 @@ public static GameObject activePuggles;
 	public void dropTempWeapon(){
 		if( usingTempWeapon ){
 			tWeapon.detachFromPlayer();
-			tWeapon = null;
-			usingTempWeapon = false;
-            if (pickupButton.button)
-            {
-                pickupButton.button.setButtonState(false, string.Empty, null);
-            }
-            unholsterWeapon();
-        }
+			droppedTemporaryWeapon();
+		}
 	}
 	
 	/// <summary>

@@ -371,13 +371,7 @@ public class UiTests : GameTest, System.IDisposable
 		Assert.Equal("Mission Updated", n.notification.text);
 		Assert.Equal(275f, n.transform.localPosition.y, 0);
 
-		var f = Make<fadingNotification>(m =>
-		{
-			m.topText = Ui(m.gameObject, "Top").AddComponent<Text>();
-			m.bottomText = Ui(m.gameObject, "Bottom").AddComponent<Text>();
-			m.line = (RectTransform)Ui(m.gameObject, "Line").transform;
-			m.lineColor = m.line.gameObject.AddComponent<Image>();
-		});
+		var f = Fading();
 		Frames(1);
 		fadingNotification.notify.showNotification("Weapon Acquired", "Puggles", 1f, 0.5f, null);
 		Seconds(0.7f);
@@ -388,16 +382,21 @@ public class UiTests : GameTest, System.IDisposable
 		NoExceptions();
 	}
 
-	[Fact]
-	public void AFadingNotificationIsHiddenWhenTimeStops()
+	static fadingNotification Fading()
 	{
-		var f = Make<fadingNotification>(m =>
+		return Make<fadingNotification>(m =>
 		{
 			m.topText = Ui(m.gameObject, "Top").AddComponent<Text>();
 			m.bottomText = Ui(m.gameObject, "Bottom").AddComponent<Text>();
 			m.line = (RectTransform)Ui(m.gameObject, "Line").transform;
 			m.lineColor = m.line.gameObject.AddComponent<Image>();
 		});
+	}
+
+	[Fact]
+	public void AFadingNotificationIsHiddenWhenTimeStops()
+	{
+		var f = Fading();
 		Frames(1);
 		f.showNotification("Weapon Acquired", "Puggles", 5f, 0.1f, null);
 		Seconds(0.5f);

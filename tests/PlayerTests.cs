@@ -384,7 +384,21 @@ public class PlayerTests : GameTest
 		Assert.Equal(3, saveManager.GetInt("chargeQuantity"));
 		beam.SendMessage("OnTriggerEnter", enemy.GetComponent<Collider>());
 		Assert.Equal(12f, enemy.health);
+
+		Wheel(1f);
+		Assert.True(weapons.weaponIsActive(0));
+		Wheel(-1f);
+		Assert.True(weapons.weaponIsActive(2));
 		NoExceptions();
+	}
+
+	/// The mouse wheel turned for one frame, then the switch's time.
+	void Wheel(float y)
+	{
+		Input.mouseScrollDelta = new Vector2(0, y);
+		Frames(1);
+		Input.mouseScrollDelta = Vector2.zero;
+		Seconds(1.2f);
 	}
 
 	[Fact]

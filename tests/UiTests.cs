@@ -40,7 +40,7 @@ public class UiTests : GameTest, System.IDisposable
 		var hud = new Hud();
 		using (EngineHost.Hold())
 		{
-			var canvas = new GameObject("Hud", typeof(RectTransform), typeof(Canvas), typeof(AudioSource), typeof(sfxManager));
+			var canvas = new GameObject("Hud", typeof(RectTransform), typeof(Canvas), typeof(AudioSource), typeof(sfxManager), typeof(mouseManager));
 			GameObject fade = Ui(canvas, "Fader");
 			fade.AddComponent<Image>().color = Color.clear;
 			var fader = fade.AddComponent<faderManager>();
@@ -187,6 +187,9 @@ public class UiTests : GameTest, System.IDisposable
 		float paused = Time.time;
 		Frames(3);
 		Assert.True(pauseManager.IsPaused && Time.time == paused);
+		Input.SetAxis("Mouse X", 1f);
+		Frames(1);
+		Assert.True(mouseManager.manager.showingMouse && Cursor.visible);
 		p.doOptions();
 		Assert.True(hud.options.optionsMenu.activeSelf);
 		Assert.False(p.pauseMenu.activeSelf);

@@ -17,10 +17,11 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<KeyCode, int> downFrame = new Dictionary<KeyCode, int>(), upFrame = new Dictionary<KeyCode, int>();
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static readonly List<Touch> touches = new List<Touch>();
 
 		public static Vector3 mousePosition { get; set; }
-		public static Vector2 mouseScrollDelta { get; }
+		public static Vector2 mouseScrollDelta { get; set; }
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 		public static bool anyKeyDown { get { foreach (var d in downFrame) if (d.Value == Time.frameCount) return true; return false; } }
@@ -37,18 +38,19 @@ namespace UnityEngine
 		}
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-		/// No axis is moved: the host drives input through keys, touches and the input plug-in.
-		public static float GetAxis(string axisName) { return 0f; }
+		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
 
 		/// Host: press a key (or mouse button as KeyCode.Mouse0..) in the next frame to run; it stays held until released.
 		public static void PressKey(KeyCode key) { if (held.Add(key)) downFrame[key] = Time.frameCount + 1; }
 		public static void ReleaseKey(KeyCode key) { if (held.Remove(key)) upFrame[key] = Time.frameCount + 1; }
 		public static void SetTouches(params Touch[] current) { touches.Clear(); touches.AddRange(current); }
+		/// Host: the value an axis answers until set again.
+		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 
 		internal static void Reset()
 		{
-			downFrame.Clear(); upFrame.Clear(); held.Clear(); touches.Clear();
-			mousePosition = Vector3.zero;
+			downFrame.Clear(); upFrame.Clear(); held.Clear(); touches.Clear(); axes.Clear();
+			mousePosition = Vector3.zero; mouseScrollDelta = Vector2.zero;
 		}
 	}
 

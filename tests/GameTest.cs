@@ -61,6 +61,14 @@ public abstract class GameTest : IDisposable
 		ReInput.HostRelease(button);
 	}
 
+	/// Presses a key for one frame.
+	protected static void PressKey(KeyCode key)
+	{
+		Input.PressKey(key);
+		Frames(1);
+		Input.ReleaseKey(key);
+	}
+
 	protected static bool Logged(string fragment, LogType type = LogType.Log)
 	{
 		return EngineHost.log.Any(l => l.type == type && l.message.Contains(fragment));

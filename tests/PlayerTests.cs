@@ -596,16 +596,12 @@ public class PlayerTests : GameTest
 		Assert.Equal(30, saveManager.GetInt("laserQuantity"));
 		Assert.True(weapons.isAmmoFull("laserQuantity"));
 		Assert.Equal(4, weapons.getRefillCost());
-		Input.PressKey(KeyCode.Alpha2);
-		Frames(1);
-		Input.ReleaseKey(KeyCode.Alpha2);
+		PressKey(KeyCode.Alpha2);
 		Seconds(1.2f);
 		Assert.True(weapons.weaponIsActive(0));
 
 		saveManager.SetInt("bombWeapon", 1);
-		Input.PressKey(KeyCode.Alpha2);
-		Frames(1);
-		Input.ReleaseKey(KeyCode.Alpha2);
+		PressKey(KeyCode.Alpha2);
 		Seconds(1.2f);
 		Assert.True(weapons.weaponIsActive(1));
 		Press("Shoot");
@@ -613,9 +609,7 @@ public class PlayerTests : GameTest
 		Assert.Equal(1, Count("Bomb(Clone)"));
 		Assert.Equal(0, saveManager.GetInt("bombQuantity"));
 		Assert.True(weapons.weaponIsActive(2));
-		Input.PressKey(KeyCode.Alpha2);
-		Frames(1);
-		Input.ReleaseKey(KeyCode.Alpha2);
+		PressKey(KeyCode.Alpha2);
 		Seconds(1.2f);
 		Press("Shoot");
 		Seconds(1.2f);

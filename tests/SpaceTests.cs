@@ -237,9 +237,7 @@ public class SpaceTests : GameTest
 		Assert.Equal(40, m.starParent.childCount);
 		Assert.Equal("You are here.", m.fuelCost.text);
 
-		Input.PressKey(KeyCode.D);
-		Frames(1);
-		Input.ReleaseKey(KeyCode.D);
+		PressKey(KeyCode.D);
 		Seconds(0.5f);
 		Assert.Equal(5003, m.starParent.GetComponentsInChildren<starmapStar>().Max(s => s.getMapPos().x));
 		Star(m, 5000, 4999).clickedOnStar();

@@ -39,12 +39,15 @@ public class cutsceneShake : MonoBehaviour
 			// Eases toward the random target each frame rather than jumping, smoothing the shake.
 			shakePos = Vector3.Lerp (shakePos, endShake, shakeSpeed * Time.deltaTime);
 			if (shakeTime <= 0) 
+			{
 				isShaking = false;
+				transform.localPosition = origPos;
+			}
 		} 
 		else 
 			shakePos = Vector3.zero;							
 
-		// The position is not restored when shaking ends, so the last offset stays applied.
+		// The offset is applied only while shaking; the original position is restored when shaking ends.
 		if (isShaking)
 			transform.localPosition = origPos + shakePos;
 	}

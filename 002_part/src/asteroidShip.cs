@@ -206,6 +206,7 @@ public class asteroidShip : MonoBehaviour {
 						// A single right-side touch clears the stick; with two touches the left
 						// one keeps steering.
 						if(Input.touchCount <= 1) {
+							usingMoveStick = false;
 							x = 0;
 							z = 0;
 							setJoystickState(false);
@@ -323,10 +324,12 @@ public class asteroidShip : MonoBehaviour {
 	}
 
 	public void asteroidHit(float amount) {
-		// The flag makes gotHit apply the sixfold asteroid damage, and gotHit clears it afterward.
+		// The flag makes gotHit apply the sixfold asteroid damage, and it is cleared afterward.
 		hitByAsteroid = true;
 
 		gotHit(amount);
+
+		hitByAsteroid = false;
 	}
 
 	public void gotHit(float amount) {

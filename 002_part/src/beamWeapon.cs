@@ -42,7 +42,7 @@ public class beamWeapon : MonoBehaviour {
             {
                 // Full charge takes beamSpeed seconds; at the default of 4 the beam can fire after
                 // 2 seconds.
-                beamStrength += Time.deltaTime / beamSpeed;
+                beamStrength = beamSpeed > 0 ? beamStrength + Time.deltaTime / beamSpeed : 1;
             }
             else
             {

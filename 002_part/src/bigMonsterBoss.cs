@@ -371,6 +371,7 @@ public class bigMonsterBoss : MonoBehaviour
 
         yield return new WaitForSeconds(4f);
 
+        stunned = false;
         targetAnimator.SetBool("stunned", false);
         stunParticle.SetActive(false);
 

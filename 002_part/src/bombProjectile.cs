@@ -70,11 +70,11 @@ public class bombProjectile : MonoBehaviour {
 					switchColor();
 					colorTime = 0;
 				}
-				// The fuse explosion is checked only while canSwitchColor is true.
-				if(fuseTime <= 0){
-					exploded = true;
-					doExplosion();
-				}
+			}
+			// The fuse explosion is checked every frame; a zero fuse without colour switching waits for contact.
+			if(fuseTime <= 0 && (canFuse || canSwitchColor)){
+				exploded = true;
+				doExplosion();
 			}
 		}
 	
@@ -141,13 +141,6 @@ public class bombProjectile : MonoBehaviour {
 	}
 
 	void OnTriggerEnter(Collider other){
-		if(hurtsPlayer){
-
-			if(other.tag=="Player"){
-				other.GetComponent<playerHealth>().gotHit(playerDamage);
-			}
-		}
-
 		// Contact before the fuse runs out also explodes the bomb. The exploded flag keeps the
 		// explosion from repeating.
 		if(!hurtsPlayer){

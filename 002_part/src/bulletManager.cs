@@ -214,6 +214,8 @@ public class bulletManager : MonoBehaviour
 			// Triggers with other tags leave the missile flying.
 			if (other.tag == "Enemy" || other.tag == "Ground" || other.tag == "Terrain" || other.tag == "Wall")
 			{
+				targetHit = other.gameObject;
+				impactPos = transform.position;
 				doDestroy();
 			}
 		}
@@ -228,6 +230,8 @@ public class bulletManager : MonoBehaviour
 			{
 				rb.isKinematic = true;
 			}
+			targetHit = other.gameObject;
+			impactPos = transform.position;
 			doDestroy();
 		}
 	}
@@ -236,6 +240,8 @@ public class bulletManager : MonoBehaviour
 	{
 		if (!useRaycastHit)
 		{
+			targetHit = hit.gameObject;
+			impactPos = transform.position;
 			doDestroy();
 		}
 	}

@@ -8,6 +8,7 @@ namespace UnityEngine
 
 		public Collider collider { get; }
 		public Transform transform => collider ? collider.transform : null;
+		public GameObject gameObject => collider ? collider.gameObject : null;
 	}
 
 	public class ControllerColliderHit
@@ -18,5 +19,6 @@ namespace UnityEngine
 		public Vector3 point { get; }
 		public Vector3 normal { get; }
 		public Transform transform => collider ? collider.transform : null;
+		public GameObject gameObject => collider ? collider.gameObject : null;
 	}
 }

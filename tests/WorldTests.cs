@@ -193,6 +193,7 @@ public class WorldTests : GameTest
 			s.switchStates = new[] { new trackSwitch.switchClass { setTrack = 0 }, new trackSwitch.switchClass { setTrack = 1, arrowAngle = 90 } };
 		});
 		var lever = Make<mineCartSwitch>(s => { s.manager = tracks; s.lever = Go("Lever", s.gameObject).transform; s.lockOnUse = s.unlockOnUse = None; });
+		var firstTrackLever = Make<mineCartSwitch>(s => { s.manager = tracks; s.lever = Go("Lever0", s.gameObject).transform; s.lockOnUse = s.unlockOnUse = None; s.setSpecificTrack = true; });
 		Frames(2);
 
 		Enter(enterCart, player);   // the cart is not called yet: the player stays on foot
@@ -214,6 +215,10 @@ public class WorldTests : GameTest
 		Assert.Null(player.transform.parent);
 		Assert.True(playerControls.canMove);
 		Assert.True(Vector3.Distance(player.transform.position, carts[1].exitPos.position) < 1f, "left at " + player.transform.position);
+
+		firstTrackLever.doRaycastEvent(2f);     // the other track's cart sets off from its first rail
+		Seconds(1f);
+		Assert.True(carts[0].transform.position.z > 0f);
 		NoExceptions();
 	}
 

@@ -174,6 +174,10 @@ public class cartTrackManager : MonoBehaviour
 
 	public void setTrackSetting(int num)
 	{
+		if (num != curTrack && !movingCart)
+		{
+			curWaypoint = 0;
+		}
 		curTrack = num;
 	}
 

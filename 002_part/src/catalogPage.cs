@@ -482,7 +482,7 @@ public class catalogPage : MonoBehaviour
                 leftArrowButton.Select();
                 turnPage(false);
             }
-            else if (p.GetButtonDown("PageRight") && currentPage * 8 < savedScans.Length - 8)
+            else if (p.GetButtonDown("PageRight") && savedScans != null && currentPage * 8 < savedScans.Length - 8)
             {
                 rightArrowButton.Select();
                 turnPage(true);
@@ -549,6 +549,13 @@ public class catalogPage : MonoBehaviour
         else
         {
             leftArrow.SetActive(true);
+        }
+
+        //No scans have been loaded yet, so there is nothing to page through
+        if (savedScans == null)
+        {
+            rightArrow.SetActive(false);
+            return;
         }
 
         //Enable or disable the scroll right arrow icon
@@ -705,7 +712,7 @@ public class catalogPage : MonoBehaviour
                 }
             }
         }
-        // Runs even when savedScans is null, and updatePages reads savedScans.Length.
+        // Runs even when savedScans is null; updatePages stops early in that case.
         updatePages();
     }
 

@@ -177,6 +177,19 @@ public class chamberUpgrade : MonoBehaviour {
 		for (int u = 0; u < currentUpgrades.Length; u++) {
 			currentUpgrades [u].used = false;
 		}
+		// Offers shown on earlier pages are marked used so this page starts after them.
+		int skip = attributePage * upgradeIcons.Length;
+		for (int x = 0; x < currentUpgrades.Length && skip > 0; x++) {
+			if (saveManager.GetInt (currentUpgrades [x].playerPref) == 0 && currentUpgrades [x].requiredUpgrade == string.Empty || saveManager.GetInt (currentUpgrades [x].playerPref) == 0 && saveManager.GetInt (currentUpgrades [x].requiredUpgrade) > 0) {
+				for (int y = 0; y < scans.Length; y++) {
+					if (currentUpgrades [x].attributeType == scans [y].dataType) {
+						currentUpgrades [x].used = true;
+						skip--;
+						y = scans.Length;
+					}
+				}
+			}
+		}
 
 		for (int i = 0; i < upgradeIcons.Length; i++) {
 			upgradeIcons [i].iconScan = null;

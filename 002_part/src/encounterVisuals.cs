@@ -4,6 +4,7 @@ using System.Collections;
 public class encounterVisuals : MonoBehaviour {
 	public Transform encounterParent;
 	public GameObject[] visualObjects;
+	private Coroutine visualRoutine;
 
 	// Use this for initialization
 	void Start () {
@@ -19,19 +20,27 @@ public class encounterVisuals : MonoBehaviour {
 	/// Hides every visual first, so at most one shows; objectNum -1 just clears.
 	/// </summary>
 	public void doWarpAnimation(float delay, int objectNum){
+		if (visualRoutine != null) {
+			StopCoroutine (visualRoutine);
+			visualRoutine = null;
+		}
 		clearAll ();
 		if (objectNum == -1) {
 			return;
 		}
-		StartCoroutine (warpAnimation(delay, objectNum));
+		visualRoutine = StartCoroutine (warpAnimation(delay, objectNum));
 	}
 
 	public void doPlanetEntrance(float delay, int objectNum){
+		if (visualRoutine != null) {
+			StopCoroutine (visualRoutine);
+			visualRoutine = null;
+		}
 		clearAll ();
 		if (objectNum == -1) {
 			return;
 		}
-		StartCoroutine (planetAnimationEntrance(delay, objectNum));
+		visualRoutine = StartCoroutine (planetAnimationEntrance(delay, objectNum));
 	}
 
 	public void doPlanetExit(float delay){

@@ -17,7 +17,7 @@ public class faceManager : MonoBehaviourSingleton<faceManager>
     {
         // A serialised array assigned in the inspector is usually not null, so this child-camera
         // lookup mainly covers instances added at runtime.
-        if (cameras == null)
+        if (cameras == null || cameras.Length == 0)
         {
             Camera[] getCams = gameObject.GetComponentsInChildren<Camera>();
             cameras = new GameObject[getCams.Length];

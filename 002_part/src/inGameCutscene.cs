@@ -45,7 +45,7 @@ public class inGameCutscene : MonoBehaviour {
 			} else if ( canTriggerWhenInVehicle ) {
 				basicVehicle veh = other.gameObject.GetComponent<basicVehicle> ();
 
-				if ( veh != null && veh.IsPlayerInVehicle ) {
+				if ( veh != null && veh.IsPlayerInVehicle && ! activated ) {
 					// A player in a vehicle is pulled out first so the freeze reaches the player
 					// object.
 					playerControls.player.GetComponent<playerControls> ().fastExitVehicle ();

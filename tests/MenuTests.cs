@@ -1,4 +1,5 @@
 // Jobs 1-3: the main menu's start, saving and reloading, and switching user / signing out.
+using System.IO;
 using JALVIBEX.ConsoleManagers.Storage;
 using JALVIBEX.ConsoleManagers.User;
 using UnityEngine;
@@ -20,6 +21,17 @@ public class MenuTests : GameTest
 	public void AnyKeySignsInLoadsTheSaveAndPlayRunsTheIntroToItsScene()
 	{
 		MenuScene scene = Start();
+		Assert.True(scene.menu.m_PressAnyKeyParent.activeSelf);
+		Assert.False(scene.data.sceneObjMgr.gameObject.activeSelf);
+
+		string path = StorageManager.GetSavePath(SignIn());
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		using (new FileStream(path, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
+		{
+			Press("Submit");                    // the save can't be read: back to press any key, to try again
+			Frames(2);
+		}
+		Assert.True(Logged("Could not load user data!", LogType.Error));
 		Assert.True(scene.menu.m_PressAnyKeyParent.activeSelf);
 		Assert.False(scene.data.sceneObjMgr.gameObject.activeSelf);
 

@@ -254,6 +254,16 @@ public class mainMenuUserUI : MonoBehaviour
 
     void LoadedUserDataFromStorage(bool a_Success, byte[] a_DataLoaded)
     {
+        // On failure the flow goes back to press-any-key so the player can retry.
+        if (!a_Success)
+        {
+            Debug.LogError("Could not load user data!", gameObject);
+            loadingScreen.screen.turnOffLoading();
+            ResetScreens();
+            ShowPressAnyKeyScreen();
+            return;
+        }
+
         var _Stopwatch = new System.Diagnostics.Stopwatch();
         _Stopwatch.Start();
 

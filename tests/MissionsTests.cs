@@ -389,6 +389,10 @@ public class MissionsTests : GameTest
 		board.clickedAbandon();
 		Assert.False(sideMissionManager.manager.isMissionActive("Hunt"));
 		Assert.Equal("A Recommended Task -", boxes[1].title.text);
+
+		saveManager.SetInt("metTrader", 1);     // every recommended task done: the finished story keeps its place
+		board.refreshMissions();
+		Assert.Equal(new[] { "Vela System - Orin", "Ore", "Crash Site", "" }, boxes.Select(b => b.description.text));
 		NoExceptions();
 	}
 

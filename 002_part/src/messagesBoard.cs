@@ -268,7 +268,7 @@ public class messagesBoard : MonoBehaviour {
 		}
 
 		// Get the list of saved missions.
-		sideMissionManager.savedMission[] savedMissions = sideMissionManager.manager.getSavedMissions ();
+		sideMissionManager.savedMission[] savedMissions = sideMissionManager.manager.getSavedMissions () ?? new sideMissionManager.savedMission[0];
 
 		if (savedMissions != null) {
 			missionCount += savedMissions.Length;
@@ -362,7 +362,7 @@ public class messagesBoard : MonoBehaviour {
 			// current story mission holds the last slot.
 			if (foundMission) {
 				// If our index is the second from the total list of missions.
-				if (i == missions.Length - 2 - savedMissions.Length) {
+				if (foundRecommended && i == missions.Length - 2 - savedMissions.Length) {
 					Debug.Log ("Attempting to fill recommended mission to slot: " + i);
 					missions[i] = recoMission;
 				}
@@ -376,7 +376,7 @@ public class messagesBoard : MonoBehaviour {
 
 			if (completedMissions.Length > 0) {
 				int shift = savedMissions.Length;
-				if (foundMission) {
+				if (foundMission && foundRecommended) {
 					shift += 1;
 				}
 				// Completed side missions sit below the saved block and, when present, the current

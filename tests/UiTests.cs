@@ -142,6 +142,12 @@ public class UiTests : GameTest, System.IDisposable
 		Assert.Equal(0.5f, hud.options.aimSlider.value, 3);
 		hud.options.endUpdatingValue();
 		Assert.Equal(0.5f, saveManager.GetFloat("aim"), 3);
+
+		PressKey(KeyCode.Space);
+		Frames(1);
+		Assert.Equal(0.5f, optionsManager.aimXValue, 3);
+		hud.options.endUpdatingValue();
+		Assert.Equal(0.5f, saveManager.GetFloat("aim"), 3);
 	}
 
 	[Fact]

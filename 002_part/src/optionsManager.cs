@@ -353,7 +353,7 @@ public class optionsManager : MonoBehaviourSingleton<optionsManager>
             if (controllerTypeManager.controllerType == controllerTypeManager.controllerTypes.controller)
             {
                 // This runs only on the first frame a controller is seen, so the settings are not
-                // reloaded every frame. Switching back sets the multiplier to 1 without reloading.
+                // reloaded every frame. Switching back sets the multiplier to 1 and reloads once.
                 if (sMultiplier == 1)
                 {
                     sMultiplier = 3;
@@ -362,7 +362,11 @@ public class optionsManager : MonoBehaviourSingleton<optionsManager>
             }
             else
             {
-                sMultiplier = 1;
+                if (sMultiplier != 1)
+                {
+                    sMultiplier = 1;
+                    getUpdatedSettings();
+                }
             }
         }
     }
@@ -672,6 +676,7 @@ public class optionsManager : MonoBehaviourSingleton<optionsManager>
                 continue;
             }
 
+            tabs[curPage].optionControls[i].IsActive = true;
             Transform t = null;
             // The ranking position comes from the button first, then the checkbox, then the
             // slider.

@@ -670,6 +670,10 @@ public class PlayerTests : GameTest
 		ReInput.HostSetAxis("MoveVertical", 0f);
 
 		controls.playerCanMove(true);
+		controls.doFreeze();
+		PressKey(KeyCode.Z);                    // the freeze key breaks the ice early, and the player stays free
+		Seconds(5.5f);
+		Assert.True(playerControls.canMove);
 		controls.enteredWater();
 		Assert.True(controls.underwater.enabled);
 		Assert.False(controls.map.activeSelf);

@@ -603,7 +603,12 @@ public class playerControls : MonoBehaviour
 			}
 
 			if (Input.GetKeyDown("z")) {
-				frozen = !frozen;
+				if (frozen) {
+					cancelFreeze();
+				}
+				else {
+					doFreeze();
+				}
 			}
 			if (frozen) {
 				freezeModel.localScale = Vector3.Lerp(freezeModel.localScale, Vector3.one, Time.deltaTime * 8);

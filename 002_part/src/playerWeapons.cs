@@ -277,7 +277,7 @@ public static GameObject activePuggles;
 	public bool checkObjectVisibility( Transform other ){
 		Vector3 relativePoint = (other.transform.position - Vector3.up - this.transform.position).normalized;
 		RaycastHit hit;
-		bool isVisible = false;
+		isVisible = false;
 		
 		if( !holstered ){
 			
@@ -471,7 +471,7 @@ public static GameObject activePuggles;
 		// The ray aims along targetForward, which points at the auto-target when one is set. Hits
 		// beyond shotDistance still fly to the hit point, but with no target and no impact
 		// particle.
-		if( Physics.Raycast( cam.position, targetForward * 100f + randomPoint, out hit, layerMask ) ){
+		if( Physics.Raycast( cam.position, targetForward * 100f + randomPoint, out hit, Mathf.Infinity, layerMask ) ){
 			if( hit.distance < weapons[curWeapon].shotDistance ){
 				fromVec = hit.point;
 				Transform newTag = hit.transform;

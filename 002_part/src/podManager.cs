@@ -258,7 +258,8 @@ public class podManager : MonoBehaviourSingleton<podManager>
 		fader.doFadeOut();
 		yield return new WaitForSeconds(1.1f);
 		takeOff = false;
-		weatherManager.weatherSys.turnOffWeather();
+		if(weatherManager.weatherSys)
+			weatherManager.weatherSys.turnOffWeather();
 		SceneManager.LoadScene("planetLeave");
 	}
 

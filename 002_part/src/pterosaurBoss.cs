@@ -332,6 +332,7 @@ public class pterosaurBoss : MonoBehaviour {
 		isAttacking = true;
 		targetingPlayer = true;
 		seeCounter = 0;
+		attackCounter = 0;
 		canAttack = false;
 		target = playerControls.player;
 		targetDist = 10;

@@ -682,6 +682,17 @@ public class WorldTests : GameTest
 		lever.callEvent();
 		Frames(2);
 		Assert.True(lever.isActive);
+		var needed = Make<puzzleActive>(p => { p.updateOnStart = false; p.targetActivate = p.requiredActivations = None; });
+		var gated = Make<puzzleActive>(p => { p.gameObject.AddComponent<BoxCollider>(); p.oneTimeUse = true; p.updateOnStart = false; p.targetActivate = None; p.requiredActivations = new[] { needed.gameObject }; });
+		gated.callEvent();                      // its required part is still off: nothing, and it can be tried again
+		Seconds(0.5f);
+		Assert.False(gated.isActive);
+		needed.callEvent();
+		Frames(2);
+		gated.callEvent();
+		Seconds(0.5f);
+		Assert.True(gated.isActive);
+		Assert.False(gated.GetComponent<BoxCollider>().enabled);
 
 		Seconds(1f);
 		Assert.Equal(new Vector3(3, 0, 0), slide.transform.position);   // no activation needed: it moved at start

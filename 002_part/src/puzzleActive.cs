@@ -51,11 +51,11 @@ public class puzzleActive : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// With oneTimeUse, later calls are ignored and this collider is turned off.
+	/// With oneTimeUse, once the event goes ahead later calls are ignored and this collider is turned off.
 	/// </summary>
 	public void callEvent(){
 		if(!alreadyUsed){
-			if(oneTimeUse){
+			if(oneTimeUse && requiredActivations.Length == 0){
 				if(GetComponent<Collider>()){
 					GetComponent<Collider>().enabled = false;
 				}
@@ -153,7 +153,13 @@ public class puzzleActive : MonoBehaviour {
 	/// </summary>
 	IEnumerator waitForActivations(){
 		yield return new WaitForSeconds(0.1f);
-		if(allActive){
+		if(allActive && !alreadyUsed){
+			if(oneTimeUse){
+				if(GetComponent<Collider>()){
+					GetComponent<Collider>().enabled = false;
+				}
+				alreadyUsed = true;
+			}
 			StartCoroutine(doDelay());
 		}
 	}

@@ -66,7 +66,11 @@ public class sellResources : MonoBehaviour {
 	}
 
 	void Update () {
-		// Player is only set when Rewired was ready in Start; before that, this line throws.
+		// Player is fetched here when Rewired was not yet ready in Start.
+		if (player == null) {
+			if (!ReInput.isReady) return;
+			player = ReInput.players.GetPlayer(0);
+		}
 		if (player.GetButtonDown("PageLeft")) {
 			if (curPage > 0) {
 				arrowLeft();

@@ -296,8 +296,8 @@ public class sharkBoss : MonoBehaviour
 
     void setNextWaypoint()
     {
-        // Re-rolls 4 to 10 waypoints only when the count is exactly 0 and the player is on land.
-        if (!playerInWater && swimCount == 0) swimCount = Random.Range(4, 11);
+        // Re-rolls 4 to 10 waypoints only when the count is 0 or below and the player is on land.
+        if (!playerInWater && swimCount <= 0) swimCount = Random.Range(4, 11);
 
         usingWaypoints = true;
 
@@ -309,7 +309,7 @@ public class sharkBoss : MonoBehaviour
         swimCount--;
 
         // An attack never starts while the player is in water; swimCount keeps falling below zero,
-        // and the next re-roll happens once it is exactly 0 again.
+        // and the next re-roll happens once the player is back on land.
         if(playerInWater == false && swimCount <= 0)
         {
             startAttack();

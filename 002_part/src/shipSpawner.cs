@@ -277,7 +277,9 @@ public class shipSpawner : MonoBehaviour {
 		if ( faderManager.fader ) {
 			faderManager.fader.doFadeOut ();
 		}
-		npcDialogue.dialogue.closeDialogue ();
+		if ( npcDialogue.dialogue != null ) {
+			npcDialogue.dialogue.closeDialogue ();
+		}
 
 		// Wait slightly longer than the fade before loading.
 		yield return new WaitForSeconds ( 1.1f );

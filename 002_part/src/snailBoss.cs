@@ -508,6 +508,7 @@ public class snailBoss : MonoBehaviour {
 
         musicManager.manager.setBossMusicState(false);
         died = true;
+        fighting = false;
         StartCoroutine(deathAnimation());
 
         animator.SetBool("died", true);

@@ -677,8 +677,8 @@ public class starmapManager:MonoBehaviourSingleton<starmapManager> {
 			}
 		}
 		doubleTapCounter = 0;
-		// selectedStar is null when the seed is off the current grid; checkForDistance then reads
-		// its component.
+		// selectedStar is null when the seed is off the current grid; checkForDistance then shows
+		// it as unreachable.
 		checkForDistance(m_PlayerPosition.gameObject, selectedStar, doTravel);
 	}
 
@@ -700,8 +700,8 @@ public class starmapManager:MonoBehaviourSingleton<starmapManager> {
 			tempWaypoint.end.y = endWaypoint.y;
 		}
 
-		var refSeed = current.GetComponent<starmapStar>().getSeed();
-		var seedDist = selected.GetComponent<starmapStar>().getSeed();
+		var refSeed = current!=null ? current.GetComponent<starmapStar>().getSeed() : -1;
+		var seedDist = selected!=null ? selected.GetComponent<starmapStar>().getSeed() : -1;
 
 		// Fuel cost is 1.75 per unit of local distance, e.g. a 64-unit hop costs 112. The
 		// percentage shown is relative to fuelMax.

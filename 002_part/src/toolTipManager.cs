@@ -66,6 +66,7 @@ public class toolTipManager : MonoBehaviour {
 					else
 					{
 						clearToolTip();
+						targetObj = null;
 					}
 				}
 				else

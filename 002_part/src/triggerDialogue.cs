@@ -203,8 +203,8 @@ public class triggerDialogue : MonoBehaviour {
 	#region Wait for Face Check
 	private void startDialogueWhenFaceCamReady()
 	{
-		// Only one face wait runs at a time, and it is never cleared, so later entries skip the
-		// wait entirely.
+		// Only one face wait runs at a time; the handle is cleared when the wait ends, so later
+		// entries start a new wait.
 		if (startDialogueCoroutine == null)
 		{
 			startDialogueCoroutine = StartCoroutine(startDialogueWhenFaceCamReadyRoutine());
@@ -221,6 +221,7 @@ public class triggerDialogue : MonoBehaviour {
 			timeWaitedForFaceManager = timeWaitedForFaceManager + Time.deltaTime;
 			yield return null;
 		}
+		startDialogueCoroutine = null;
 		startDialogue();
 	}
 	#endregion

@@ -284,14 +284,25 @@ public class upgradeWeapon : MonoBehaviour {
 			rightWeaponArrow.SetActive(true);
 		}
 		
-		// totalUpgradable is a count of unlocked weapons, compared as the last index.
-		if(curWeapon == (totalUpgradable - 1)){
+		// totalUpgradable is a count of unlocked weapons, compared with those up to the current one.
+		if(unlockedThrough(curWeapon) >= totalUpgradable){
 			if(checkArrow){
 				StartCoroutine (delaySelectLeft ());
 			}
 			rightWeaponArrow.SetActive(false);
 		}
 		checkArrow = false;
+	}
+
+	private int unlockedThrough (int index) {
+		int count = 0;
+		for(int i = 0; i <= index && i < weaponUpgrades.Length; i ++){
+			if(saveManager.GetInt (weaponUpgrades[i].unlockPref) > 0 ||
+				weaponUpgrades[i].unlockPref == string.Empty){
+				count ++;
+			}
+		}
+		return count;
 	}
 
 	IEnumerator delaySelectRight () {

@@ -30,7 +30,7 @@ public class weaponShopManager : MonoBehaviour {
 			playerControls.player.GetComponent<playerControls>().cam.localRotation = Quaternion.Lerp(playerControls.player.GetComponent<playerControls>().cam.localRotation , Quaternion.identity, Time.deltaTime * lookSpeed);
 		}
 
-		if (Input.GetKeyDown(KeyCode.Escape))
+		if (playerTarget && Input.GetKeyDown(KeyCode.Escape))
 			deactivateShop();
 	}
 

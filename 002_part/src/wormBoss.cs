@@ -132,6 +132,7 @@ public class wormBoss : MonoBehaviour {
 				targetAnimator.SetBool("biting", false);
 				
 				yield return new WaitForSeconds(0.3f);
+				if(died) yield break;
 				
 				GameObject spitObj = (GameObject)Instantiate(spitProjectile, projectilePos.transform.position, Quaternion.Euler(0, 0, 0)); // Spawn projectile with normal settings
 				Vector3 dir = (target.transform.position - projectilePos.position).normalized; // Find the target Vector from the position
@@ -149,6 +150,7 @@ public class wormBoss : MonoBehaviour {
 				targetAnimator.SetBool("spitting", false);
 				
 				yield return new WaitForSeconds(0.7f);
+				if(died) yield break;
 				
 				GameObject bombObj = (GameObject)Instantiate(bombProjectile, projectilePos.transform.position, Quaternion.Euler(0, 0, 0)); // Spawn projectile with normal settings						
 				
@@ -187,6 +189,7 @@ public class wormBoss : MonoBehaviour {
 		targetAnimator.SetBool("recoiling", false);	
 		
 		yield return new WaitForSeconds(0.4f);
+		if(died) yield break;
 		
 		GetComponent<AudioSource>().PlayOneShot(retreatSound);
 		recoiling = true;
@@ -205,6 +208,7 @@ public class wormBoss : MonoBehaviour {
 	
 	// Chooses a new position and sets up to play animations and move
 	void pickNewPosition() {
+		if(died) return;
 		// Pick direction (top or bottom of map)
 		int picker = Random.Range(0, 2);
 		// Before the first attack the worm always uses the top spot at index 2, so topPositions
@@ -250,6 +254,7 @@ public class wormBoss : MonoBehaviour {
 		rockParticle.GetComponent<ParticleSystem>().Play();
 		
 		yield return new WaitForSeconds(2f);
+		if(died) yield break;
 		
 		GetComponent<AudioSource>().PlayOneShot(emergeSound);
 		rockParticle.GetComponent<ParticleSystem>().Stop(); // Stop rock particle

@@ -162,7 +162,7 @@ public class artilleryRoom : MonoBehaviour {
 		// Level 8 or more gives zero or less, so the dodge recharges on the next frame.
 		dodgeTime = 15f - saveManager.GetInt("dodgeCooldown") * 2;
 		dodgeButtonColor = new Vector4 (1f, 1f, 1f, 0.329f);
-		shipCol = GetComponent<BoxCollider> () as BoxCollider;
+		shipCol = GetComponent<BoxCollider> ();
 
 		updateWeaponStats();
 

@@ -474,10 +474,9 @@ public static GameObject activePuggles;
 		if( Physics.Raycast( cam.position, targetForward * 100f + randomPoint, out hit, Mathf.Infinity, layerMask ) ){
 			if( hit.distance < weapons[curWeapon].shotDistance ){
 				fromVec = hit.point;
-				Transform newTag = hit.transform;
 				bulletManager manager = spawnBullet.GetComponent<bulletManager>();
 				if( manager ){
-					manager.setDestination( fromVec, (newTag as Transform).gameObject );
+					manager.setDestination( fromVec, hit.transform.gameObject );
 					manager.setDamage( weapons[type].curDamage );
 				}
 			}else{

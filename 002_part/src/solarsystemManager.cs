@@ -546,10 +546,10 @@ public class solarsystemManager : MonoBehaviour {
         {
             GameObject newRing = Instantiate(ring, transform.position, Quaternion.Euler(240, 0, 0)) as GameObject;
             rings.Add(newRing);
-            GameObject newPlan = newRing.GetComponent<planetManager>().returnPlanet() as GameObject;
+            GameObject newPlan = newRing.GetComponent<planetManager>().returnPlanet();
             if (i == foundStation)
             {
-                station = newRing.GetComponent<planetManager>().returnStation() as GameObject;
+                station = newRing.GetComponent<planetManager>().returnStation();
 
                 bool isStoryStation = storyManager.story.isStoryStation(starmapManager.shipPos);
 
@@ -619,7 +619,7 @@ public class solarsystemManager : MonoBehaviour {
             bool isStoryPlanet = storyManager.story.isStoryPlanet(seed);
             if (isStoryPlanet)
             {
-                GameObject storyP = newRing.GetComponent<planetManager>().returnPlanet() as GameObject;
+                GameObject storyP = newRing.GetComponent<planetManager>().returnPlanet();
                 storyPlanet = storyP;
                 storyP.GetComponent<Renderer>().material.SetColor("_InnerColor", new Vector4(0, 0, 0, 1));
                 storyP.GetComponent<Renderer>().material.SetColor("_RimColor", new Vector4(0, 1, 0, 1));

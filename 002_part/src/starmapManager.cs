@@ -701,7 +701,7 @@ public class starmapManager:MonoBehaviourSingleton<starmapManager> {
 		}
 
 		var refSeed = current!=null ? current.GetComponent<starmapStar>().getSeed() : -1;
-		var seedDist = selected!=null ? selected.GetComponent<starmapStar>().getSeed() : -1;
+		var selectedSeed = selected!=null ? selected.GetComponent<starmapStar>().getSeed() : -1;
 
 		// Fuel cost is 1.75 per unit of local distance, e.g. a 64-unit hop costs 112. The
 		// percentage shown is relative to fuelMax.
@@ -724,17 +724,17 @@ public class starmapManager:MonoBehaviourSingleton<starmapManager> {
 			canTravelNow = false;
 		}else{
 			lowFuelWarning.enabled = false;
-			if(current!=selected&&refSeed != seedDist){
+			if(current!=selected&&refSeed != selectedSeed){
 				goButton.SetActive(true);
 			}else{
 				goButton.SetActive(false);
 			}
 
 			travelFuelCost = ft;
-			if(dist>0&&refSeed != seedDist){
+			if(dist>0&&refSeed != selectedSeed){
 				fuelCost.text = "Fuel cost: "+((ft/shipManager.fuelMax)*100).ToString("0")+"%";
 			}else{
-				if(current==selected||refSeed == seedDist){
+				if(current==selected||refSeed == selectedSeed){
 					fuelCost.text = "You are here.";
 				}else{
 					fuelCost.text = string.Empty;

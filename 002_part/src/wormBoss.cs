@@ -322,8 +322,8 @@ public class wormBoss : MonoBehaviour {
 	
 	// Spawn an instance of the bossBarPrefab
 	public void createBossBar() {
-		GameObject bottle = (GameObject)Instantiate(bossBarPrefab, Vector3.zero, Quaternion.Euler (0, 0, 0));
-		bossBar = bottle;
+		GameObject bar = (GameObject)Instantiate(bossBarPrefab, Vector3.zero, Quaternion.Euler (0, 0, 0));
+		bossBar = bar;
 		// The current health is sent as the bar's total, so it must still be at its starting value
 		// here.
 		bossBar.BroadcastMessage("getTotalHealth", health, SendMessageOptions.DontRequireReceiver);

@@ -20,10 +20,6 @@ public class encounterVisuals : MonoBehaviour {
 	/// Hides every visual first, so at most one shows; objectNum -1 just clears.
 	/// </summary>
 	public void doWarpAnimation(float delay, int objectNum){
-		if (visualRoutine != null) {
-			StopCoroutine (visualRoutine);
-			visualRoutine = null;
-		}
 		clearAll ();
 		if (objectNum == -1) {
 			return;
@@ -32,10 +28,6 @@ public class encounterVisuals : MonoBehaviour {
 	}
 
 	public void doPlanetEntrance(float delay, int objectNum){
-		if (visualRoutine != null) {
-			StopCoroutine (visualRoutine);
-			visualRoutine = null;
-		}
 		clearAll ();
 		if (objectNum == -1) {
 			return;
@@ -101,6 +93,10 @@ public class encounterVisuals : MonoBehaviour {
 	}
 
 	void clearAll(){
+		if (visualRoutine != null) {
+			StopCoroutine (visualRoutine);
+			visualRoutine = null;
+		}
 		for (int a = 0; a < visualObjects.Length; a++) {
 			visualObjects [a].SetActive (false);
 		}

@@ -50,17 +50,8 @@ public class puzzleActive : MonoBehaviour {
 		}
 	}
 
-	/// <summary>
-	/// With oneTimeUse, once the event goes ahead later calls are ignored and this collider is turned off.
-	/// </summary>
 	public void callEvent(){
 		if(!alreadyUsed){
-			if(oneTimeUse && requiredActivations.Length == 0){
-				if(GetComponent<Collider>()){
-					GetComponent<Collider>().enabled = false;
-				}
-				alreadyUsed = true;
-			}
 			if(requiredActivations.Length >0){
 				StartCoroutine(setupActivations());
 			}else{
@@ -69,7 +60,16 @@ public class puzzleActive : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// With oneTimeUse, once the event goes ahead later calls are ignored and this collider is turned off.
+	/// </summary>
 	IEnumerator doDelay(){
+		if(oneTimeUse){
+			if(GetComponent<Collider>()){
+				GetComponent<Collider>().enabled = false;
+			}
+			alreadyUsed = true;
+		}
 		yield return new WaitForSeconds(activateDelay);
 		doEvent();
 	}
@@ -154,12 +154,6 @@ public class puzzleActive : MonoBehaviour {
 	IEnumerator waitForActivations(){
 		yield return new WaitForSeconds(0.1f);
 		if(allActive && !alreadyUsed){
-			if(oneTimeUse){
-				if(GetComponent<Collider>()){
-					GetComponent<Collider>().enabled = false;
-				}
-				alreadyUsed = true;
-			}
 			StartCoroutine(doDelay());
 		}
 	}

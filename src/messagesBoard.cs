@@ -270,9 +270,7 @@ public class messagesBoard : MonoBehaviour {
 		// Get the list of saved missions.
 		sideMissionManager.savedMission[] savedMissions = sideMissionManager.manager.getSavedMissions () ?? new sideMissionManager.savedMission[0];
 
-		if (savedMissions != null) {
-			missionCount += savedMissions.Length;
-		}
+		missionCount += savedMissions.Length;
 
 		int completeCount = 0;
 

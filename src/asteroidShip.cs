@@ -365,9 +365,6 @@ public class asteroidShip : MonoBehaviour {
 							doDeath();
 						}
 					}
-					// Cleared even when the shield path is skipped, so the next non-asteroid hit
-					// uses normal damage.
-					hitByAsteroid = false;
 				}
 			}
 		}

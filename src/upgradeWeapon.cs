@@ -108,15 +108,7 @@ public class upgradeWeapon : MonoBehaviour {
 	}
 	
 	void OnEnable () {
-		int upgTotal = 0;
-		for(int i = 0; i < weaponUpgrades.Length; i ++){
-			if(saveManager.GetInt (weaponUpgrades[i].unlockPref) > 0 || 
-				weaponUpgrades[i].unlockPref == string.Empty){
-				upgTotal ++;
-			}
-		}
-		
-		totalUpgradable = upgTotal;
+		totalUpgradable = unlockedThrough(weaponUpgrades.Length - 1);
 		
 		curWeapon = 0;
 		refreshPage();

@@ -449,13 +449,14 @@ public class carryObject : MonoBehaviour
 
 				timer = 0;
 
-				// Velocity is set before isKinematic is cleared and before unparenting; the throw
-				// direction comes from the player's facing, not the camera's.
+				// isKinematic is cleared first, as a kinematic body ignores the velocity; the velocity
+				// is set before unparenting, and the throw direction comes from the player's facing,
+				// not the camera's.
+				rig.isKinematic = false;
 				doVelocity();
 
 				// Set Values
 				attached = false;
-				rig.isKinematic = false;
 				doSound(dropSound);
 
 				if (!reparentToOrigTransform || !origParent)

@@ -1,11 +1,13 @@
-// Engine stand-in: Rigidbody; it keeps its values, and nothing is simulated.
+// Engine stand-in: Rigidbody; it keeps its values, and nothing is simulated. As in the engine, a velocity set
+// while the body is kinematic is ignored.
 namespace UnityEngine
 {
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity { get; set; }
+		Vector3 linearVelocity;
+		public Vector3 velocity { get => linearVelocity; set { if (!isKinematic) linearVelocity = value; } }
 		public Vector3 angularVelocity { get; set; }
 		public bool isKinematic { get; set; }
 
